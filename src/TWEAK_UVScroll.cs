@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class TWEAK_UVScroll : MonoBehaviour {
+	public Vector2 vTextureOffSet ; 
+	public MeshRenderer msRdr ;
+	Vector2 vCurTextureOffSet ; 
+	bool bUpdate = false ; 
+
+	Material mat ; 
+	
+	void Start(){
+		// Reading material gives this renderer its own instance, so other users of the shared
+		// material do not scroll.
+		mat = msRdr.material;
+	}
+	
+	void Update () {
+		if(bUpdate)
+		{
+			// The offset grows by vTextureOffSet per second, only while the renderer is visible.
+			vCurTextureOffSet += vTextureOffSet * Time.deltaTime ; 
+			mat.SetTextureOffset("_MainTex", vCurTextureOffSet) ; 
+		}
+	}
+	
+	void OnBecameVisible() {
+		bUpdate = true ; 
+	}
+
+	void OnBecameInvisible() {
+		bUpdate = false ; 
+	}
+}
