@@ -963,7 +963,7 @@ public class UINGUI : MonoBehaviour
 	/// <param name="_sText">
 	/// A <see cref="System.String"/>
 	/// </param>
-	public void ShowMessageOK(string _sTitle, string _sText, StaticCollection.EventSimple _evtAnswer)
+	public void ShowMessageOK(string _sTitle, string _sText, StaticCollection.EventSimple _evtAnswer = null)
 	{
 		scMessage.ShowMessageOK(_sTitle, _sText, _evtAnswer);
 	}

@@ -1,0 +1,6 @@
+// The project's shared delegate types.
+namespace StaticCollection
+{
+	public delegate void EventSimple();
+	public delegate void EventTower(UnitTower tower);
+}

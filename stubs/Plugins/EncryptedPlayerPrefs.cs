@@ -1,0 +1,12 @@
+// Stand-in for the EncryptedPlayerPrefs plug-in (a preference store): stores through PlayerPrefs,
+// without encryption.
+using UnityEngine;
+
+public static class EncryptedPlayerPrefs
+{
+	public static int GetInt(string key) { return PlayerPrefs.GetInt(key, 0); }
+	public static int GetInt(string key, int defaultValue) { return PlayerPrefs.GetInt(key, defaultValue); }
+	public static void SetInt(string key, int value) { PlayerPrefs.SetInt(key, value); }
+	public static string GetString(string key) { return PlayerPrefs.GetString(key, ""); }
+	public static void SetString(string key, string value) { PlayerPrefs.SetString(key, value); }
+}
