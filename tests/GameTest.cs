@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Cloud.Analytics;
 using Xunit;
@@ -31,12 +33,21 @@ public abstract class GameTest : IDisposable
         {
             if (t.ContainsGenericParameters) continue;
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            t.TypeInitializer?.Invoke(null, null);
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, Initial(f));
         }
         UnityAnalytics.events.Clear();
         UnityAnalytics.sessionStarted = false;
         PlayerPrefs.Reload();
+    }
+
+    // What the field's initializer gives: .NET runs a type initializer once per process (invoking it
+    // again does nothing), so the first values are kept, with fresh objects of the same types.
+    static readonly Dictionary<FieldInfo, object> initial = new Dictionary<FieldInfo, object>();
+    static object Initial(FieldInfo f)
+    {
+        object v;
+        if (!initial.TryGetValue(f, out v)) { RuntimeHelpers.RunClassConstructor(f.DeclaringType.TypeHandle); initial[f] = v = f.GetValue(null); }
+        return v == null || v is string || v.GetType().IsValueType ? v : Activator.CreateInstance(v.GetType());
     }
 
     protected static void RunUntil(Func<bool> condition, float maxSeconds = 20)
