@@ -72,13 +72,13 @@ public static class Scenes
         return window;
     }
 
-    /// <summary>The game's data object with a small level list (two castles) and the towers src names.</summary>
+    /// <summary>The game's data object with a small level list (five castles of one level) and the towers src names.</summary>
     public static LANROREX_Datas Datas()
     {
         var datas = new GameObject("Datas").AddComponent<LANROREX_Datas>();
         datas.tDefaultLevels = new Level[5];
         for (int i = 0; i < datas.tDefaultLevels.Length; i++)
-            datas.tDefaultLevels[i] = new Level { iLevelIndice = i, iCastleIndice = i / 3 + 1, iLevelWithCastleIndice = i % 3 + 1, bIsUnlocked = i == 0, sLevelName = "Level" + (i + 1) };
+            datas.tDefaultLevels[i] = new Level { iLevelIndice = i, iCastleIndice = i, iLevelWithCastleIndice = i, bIsUnlocked = i == 0, sLevelName = "Level" + (i + 1) };
         datas.tTowersName = new[] { "TowerArrow", "TowerCanon", "TowerBlock" };
         datas.bFreeVersion = true;
         datas.bEarlyAccess = true;
