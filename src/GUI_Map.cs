@@ -319,12 +319,9 @@ public class GUI_MAP : MonoBehaviour
         this.scrptGUILvlInfos.Show();
     }
 
-	/// <summary>
-	/// The event name "PlayBigWave" is sent here while mode is set to "normal".
-	/// </summary>
 	public void Play()
 	{
-		LANROREX_Analytics.TrackEvent("PlayBigWave");
+		LANROREX_Analytics.TrackEvent("Play");
 		EncryptedPlayerPrefs.SetString("mode", "normal");
 		
 		// Buttons are turned off before loading so a second tap cannot start another load.
@@ -353,7 +350,7 @@ public class GUI_MAP : MonoBehaviour
 
 	public void PlayBigWave()
 	{
-		LANROREX_Analytics.TrackEvent("Play");
+		LANROREX_Analytics.TrackEvent("PlayBigWave");
 		EncryptedPlayerPrefs.SetString("mode", "big_wave");
 		
 		LANROREX_StaticUtils.DeactivateButton(goPanel);
