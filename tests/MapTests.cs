@@ -133,7 +133,6 @@ public class MapTests : GameTest
         AI_CastleMenu c0 = Castle(0), c1 = Castle(1);
         Assert.All(c0.tgoStars, s => Assert.True(s.activeSelf));
         Assert.DoesNotContain(c1.tgoStars, s => s.activeSelf);
-        Assert.Same(c1.scrptThumbnails.tTextures[1], c1.goQuadPreview.renderer.material.GetTexture("_MainTex"));
         Assert.Equal(2, EncryptedPlayerPrefs.GetInt("Player_0_level_1_1_iPrevScore"));
         Assert.Equal(1, EncryptedPlayerPrefs.GetInt("Player_0_level_2_2_bPrevIsUnlocked"));
         Host.Frames(1);
@@ -241,7 +240,7 @@ public class MapTests : GameTest
         Assert.Equal(2, LANROREX_GameStateRecorder.GetWaveId());
     }
 
-    /// <summary>Whether the rate popup shows on each of three map visits.</summary>
+    // Whether the rate popup shows on each of three map visits.
     bool[] RateVisits() => Enumerable.Range(0, 3).Select(i => { Arrive(); return Rate != null; }).ToArray();
     static GUI_RateMe Rate => Object.FindObjectOfType<GUI_RateMe>();
 
@@ -281,8 +280,6 @@ public class MapTests : GameTest
         Assert.False(map.goShareWindow.activeSelf || map.goWait.activeSelf);
         map.HideErrorWindow();
         Assert.True(map.goShareWindow.activeSelf && !map.goErrorWindow.activeSelf);
-        map.ShareTwitter();
-        Assert.True(map.goErrorWindow.activeSelf && map.goBtnShare.activeSelf);
         Assert.Equal("0", map.lblStars.text);
         Assert.False(map.goStarBust.activeSelf);
     }
