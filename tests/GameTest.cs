@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.Cloud.Analytics;
 using Xunit;
@@ -32,11 +33,21 @@ public abstract class GameTest : IDisposable
             if (t.ContainsGenericParameters) continue;
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            t.TypeInitializer?.Invoke(null, null);
+            if (t.TypeInitializer != null) RunInitializer(t.TypeInitializer);
         }
         UnityAnalytics.events.Clear();
         UnityAnalytics.sessionStarted = false;
         PlayerPrefs.Reload();
+    }
+
+    // Reflection runs a type initializer once per process; a call emitted in IL runs it again.
+    static void RunInitializer(ConstructorInfo cctor)
+    {
+        var method = new DynamicMethod("init", null, Type.EmptyTypes, cctor.DeclaringType, true);
+        ILGenerator il = method.GetILGenerator();
+        il.Emit(OpCodes.Call, cctor);
+        il.Emit(OpCodes.Ret);
+        method.Invoke(null, null);
     }
 
     protected static void RunUntil(Func<bool> condition, float maxSeconds = 20)
