@@ -212,7 +212,8 @@ public class UINGUIPerkMenu : UINGUIWindow
 			}			
 		}
 		
-		scrptMenuMap.UpdateStarsAmount();
+		if (scrptMenuMap != null)
+			scrptMenuMap.UpdateStarsAmount();
 	}
 	
 	public void OnPerkButton(GameObject butObj)
