@@ -44,6 +44,11 @@ namespace UnityEngine
             float hh = HalfHeight(position.z);
             return transform.position + transform.rotation * new Vector3(nx * hh * aspect, ny * hh, position.z);
         }
+        internal bool Sees(Vector3 p)
+        {
+            Vector3 s = WorldToScreenPoint(p);
+            return s.z >= nearClipPlane && s.z <= farClipPlane && s.x >= 0 && s.x <= Screen.width && s.y >= 0 && s.y <= Screen.height;
+        }
         public Ray ScreenPointToRay(Vector3 position)
         {
             if (orthographic)
@@ -271,7 +276,16 @@ namespace UnityEngine
         public Material[] materials { get { return new[] { material }; } set { material = value.FirstOrDefault(); } }
         public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } set { sharedMaterial = value.FirstOrDefault(); } }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+        /// <summary>In the view of an enabled camera that renders its layer.</summary>
+        public bool isVisible { get { return enabled && gameObject.activeInHierarchy && Object.FindObjectsOfType(typeof(Camera)).Cast<Camera>().Any(c => c.enabled && (c.cullingMask & 1 << gameObject.layer) != 0 && c.Sees(bounds.center)); } }
+        [NonSerialized] bool seen; [NonSerialized] int seenFrame;
+        /// <summary>Sends OnBecameVisible / OnBecameInvisible when that changes (a renderer that was off counts as unseen).</summary>
+        internal override void EngineUpdate(float dt, float unscaledDt)
+        {
+            bool was = seen && seenFrame == Time.frameCount - 1;
+            seen = isVisible; seenFrame = Time.frameCount;
+            if (seen != was) gameObject.SendMessage(seen ? "OnBecameVisible" : "OnBecameInvisible", null, SendMessageOptions.DontRequireReceiver);
+        }
     }
     public class MeshRenderer : Renderer { }
     public class Mesh : Object { }
