@@ -15,7 +15,7 @@ public class AI_Shadow : MonoBehaviour {
 	
 	private void Awake() {
 		trsfCur = transform;
-		vDiff = trsfTarget.position - trsfCur.position;
+		vDiff = trsfCur.position - trsfTarget.position;
 	}
 	
 	private void LateUpdate() {
