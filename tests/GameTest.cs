@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Cloud.Analytics;
@@ -30,13 +31,25 @@ public abstract class GameTest : IDisposable
         foreach (Type t in typeof(GUI_MainMenu).Assembly.GetTypes())
         {
             if (t.ContainsGenericParameters) continue;
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            FieldInfo[] fields = t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            foreach (FieldInfo f in fields)
                 if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            t.TypeInitializer?.Invoke(null, null);
+            if (t.TypeInitializer != null && !fields.Any(f => f.IsInitOnly)) RunAgain(t.TypeInitializer);
         }
         UnityAnalytics.events.Clear();
         UnityAnalytics.sessionStarted = false;
         PlayerPrefs.Reload();
+    }
+
+    // ConstructorInfo.Invoke runs a type initializer only the first time; a direct call runs it
+    // again (not for types with readonly statics, whose values compiled code may have kept).
+    static void RunAgain(ConstructorInfo cctor)
+    {
+        var m = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, cctor.DeclaringType.Module, true);
+        var il = m.GetILGenerator();
+        il.Emit(System.Reflection.Emit.OpCodes.Call, cctor);
+        il.Emit(System.Reflection.Emit.OpCodes.Ret);
+        m.Invoke(null, null);
     }
 
     protected static void RunUntil(Func<bool> condition, float maxSeconds = 20)
