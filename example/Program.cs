@@ -3,7 +3,8 @@ using UnityEngine;
 
 // The start: plays the engine's part at launch. The first scene with LANROREX_FirstScene, the
 // loading screen, the "Loading" scene, then the "Menu" scene, printing each scene reached and what
-// the main menu shows. Preferences are saved at the end, as Unity does when the program quits.
+// the main menu shows. It ends with the main menu's Quit; Unity saves the preferences as the
+// program quits.
 public static class Program
 {
     public static int Main()
@@ -28,7 +29,7 @@ public static class Program
             + ", slot window " + (menu.scrptGUISlot.gameObject.activeInHierarchy ? "shown" : "hidden")
             + ", menu music " + (LANROREX_MenuMusic.instance.acMenuMusic.isPlaying ? "playing at volume " + LANROREX_MenuMusic.instance.acMenuMusic.volume : "silent")
             + ", loading screen " + (LANROREX_Loading.instance.goPanel.activeInHierarchy ? "shown" : "hidden"));
-        Host.Shutdown();
+        menu.Quit();
         return 0;
     }
 
