@@ -88,10 +88,12 @@ public static class Scenes
         return datas;
     }
 
-    /// <summary>The Menu scene: main menu, its windows, door, camera tunnel, credits and music.</summary>
+    /// <summary>The Menu scene: main menu, its windows, door, camera tunnel, credits, music, perks and analytics.</summary>
     public static void Menu()
     {
         Datas();
+        new GameObject("Analytics").AddComponent<UnityAnalyticsIntegration>();
+        new GameObject("PerkManager").AddComponent<PerkManager>();
         GameObject ui = NguiCamera();
         new GameObject("MenuMusic").AddComponent<LANROREX_MenuMusic>().acMenuMusic = new GameObject("Music").AddComponent<AudioSource>();
 

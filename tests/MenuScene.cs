@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The Menu scene as the menu tests meet it: the launch's Menu scene (Scenes.Menu) with what a
 /// player reaches beyond the first screen: the slot page in the slot window, the sound buttons and
-/// localised labels on the start page, the perk manager and the analytics session.
+/// localised labels on the start page, a perk.
 /// </summary>
 public static class MenuScene
 {
@@ -18,8 +18,7 @@ public static class MenuScene
     {
         Scenes.Menu();
         var menu = Object.FindObjectOfType<GUI_MainMenu>();
-        new GameObject("Analytics").AddComponent<UnityAnalyticsIntegration>();
-        new GameObject("PerkManager").AddComponent<PerkManager>().perkList.Add(new Perk { name = "AirStrike", abilityID = 7 });
+        Object.FindObjectOfType<PerkManager>().perkList.Add(new Perk { name = "AirStrike", abilityID = 7 });
 
         GameObject page = Host.Child(menu.scrptGUISlot.gameObject, "SlotPage");
         var slotPage = page.AddComponent<GUI_SlotPage>();

@@ -43,7 +43,7 @@ public class MenuTests : GameTest
         LANROREX_SavedVariables.HasShared();
         LANROREX_SavedVariables.EnableTowerCurPlayer("TowerCanon");
         PerkManager.Unlock(0);
-        LANROREX_SavedVariables.SetCurLevel(LANROREX_SavedVariables.GetLevelByIndice(0, 1));
+        LANROREX_SavedVariables.SetCurLevel(LANROREX_SavedVariables.GetLevelByIndice(0, 0));
         EncryptedPlayerPrefs.SetString("mode", "normal");
         LANROREX_SavedVariables.SaveScore(3);
         EncryptedPlayerPrefs.SetString("mode", "big_wave");
@@ -105,7 +105,7 @@ public class MenuTests : GameTest
         Assert.Equal(16, player.iNbStars);
         Assert.True(player.bHasShared);
         Assert.True(player.dUnlockedTowers["TowerCanon"]);
-        Assert.Equal(3, LANROREX_SavedVariables.GetLevelByIndice(0, 1).iScore);
+        Assert.Equal(3, LANROREX_SavedVariables.GetLevelByIndice(0, 0).iScore);
         Assert.True(PerkManager.GetAllPerks()[0].unlocked);
     }
 
@@ -248,14 +248,14 @@ public class MenuTests : GameTest
         Level[] levels = LANROREX_Datas.Instance.tDefaultLevels;
         for (int i = 0; i < levels.Length; i++)
             Assert.Same(player.tSavedLevels[i], LANROREX_SavedVariables.GetLevelByIndice(levels[i].iLevelIndice, levels[i].iCastleIndice));
-        LANROREX_SavedVariables.SetCurLevel(LANROREX_SavedVariables.GetLevelByIndice(4, 2));
+        LANROREX_SavedVariables.SetCurLevel(LANROREX_SavedVariables.GetLevelByIndice(4, 4));
         EncryptedPlayerPrefs.SetString("mode", "normal");
         LANROREX_SavedVariables.SaveWave(120, 5, 8);
         menu.Quit();
         Restart();
 
         PlaySlot(Launch(), 1);
-        SavedLevel level = LANROREX_SavedVariables.GetLevelByIndice(4, 2);
+        SavedLevel level = LANROREX_SavedVariables.GetLevelByIndice(4, 4);
         Assert.Equal(new[] { 120, 5, 8 }, new[] { level.iMoney, level.iWave, level.iLife });
     }
 }
