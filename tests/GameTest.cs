@@ -24,7 +24,7 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>What a new start of the program gives: saved preferences are read again from their file.</summary>
-    protected static void Restart()
+    protected static unsafe void Restart()
     {
         Host.Reset();
         foreach (Type t in typeof(GUI_MainMenu).Assembly.GetTypes())
@@ -32,7 +32,8 @@ public abstract class GameTest : IDisposable
             if (t.ContainsGenericParameters) continue;
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            t.TypeInitializer?.Invoke(null, null);
+            // Invoking a type initializer through reflection does not run it again; its code does.
+            if (t.TypeInitializer != null) ((delegate*<void>)t.TypeInitializer.MethodHandle.GetFunctionPointer())();
         }
         UnityAnalytics.events.Clear();
         UnityAnalytics.sessionStarted = false;

@@ -56,16 +56,18 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Fills a component's unassigned public object fields with new objects, as a scene holds them.</summary>
-        public static T Fill<T>(T c) where T : Component
+        /// <summary>Fills a component's unassigned public object fields with new objects (under parent when given), as a scene holds them.</summary>
+        public static T Fill<T>(T c, GameObject parent = null) where T : Component
         {
             foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
                 Type t = f.FieldType;
                 if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract || (Object)f.GetValue(c) != null) continue;
                 Object value;
-                if (t == typeof(GameObject)) value = new GameObject(f.Name);
-                else if (typeof(Component).IsAssignableFrom(t)) value = new GameObject(f.Name).AddComponent(t);
+                Func<GameObject> make = () => parent != null ? Child(parent, f.Name) : new GameObject(f.Name);
+                if (t == typeof(GameObject)) value = make();
+                else if (t == typeof(Transform)) value = make().transform;
+                else if (typeof(Component).IsAssignableFrom(t)) value = make().AddComponent(t);
                 else { value = (Object)Activator.CreateInstance(t); value.name = f.Name; }
                 f.SetValue(c, value);
             }
