@@ -196,7 +196,7 @@ public class LevelScene
         towerInfo.rscTooltipItems.Add(new NGUIRscItem(Item(towerInfo.rscTooltipObj, "ResourceItem1")));
         Filled(towerInfo);
         ui.uiAbilityButtons = abilityButtons = Window<UINGUIAbilityButtons>(cam, "AbilityButtons");
-        abilityButtons.abilityButtons.Add(Button(abilityButtons.gameObject, "ButtonAbility1", null, null));
+        abilityButtons.abilityButtons.Add(new NGUIButton { rootObj = Button(abilityButtons.gameObject, "ButtonAbility1", null, null).rootObj }); // as a scene holds it: set up by InitButtons only when an ability is active
         abilityButtons.tooltipObj = C<UISprite>(abilityButtons.gameObject, "Tooltip").gameObject;
         abilityButtons.rscAbilityCost.Add(new NGUIRscItem(Item(abilityButtons.tooltipObj, "ResourceItem1")));
         Filled(abilityButtons);

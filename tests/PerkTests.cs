@@ -24,7 +24,7 @@ public static class PerkScene
 
     static UILabel Label(GameObject parent, string name) { return Host.Child(parent, name).AddComponent<UILabel>(); }
 
-    static UINGUIPerkMenu Menu(GameObject ui, GUI_MAP map, UINGUI parent, string close)
+    public static UINGUIPerkMenu Menu(GameObject ui, GUI_MAP map, UINGUI parent, string close)
     {
         GameObject go = Host.Child(ui, "PerkMenu");
         var menu = go.AddComponent<UINGUIPerkMenu>();
