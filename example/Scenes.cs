@@ -79,7 +79,7 @@ public static class Scenes
         datas.tDefaultLevels = new Level[5];
         for (int i = 0; i < datas.tDefaultLevels.Length; i++)
             datas.tDefaultLevels[i] = new Level { iLevelIndice = i, iCastleIndice = i, iLevelWithCastleIndice = i, bIsUnlocked = i == 0, sLevelName = "Level" + (i + 1) };
-        datas.tTowersName = new[] { "TowerArrow", "TowerCanon", "TowerBlock" };
+        datas.tTowersName = new[] { "TowerArrow", "TowerCanon", "TowerBlock", "SpiderV1" };
         datas.bFreeVersion = true;
         datas.bEarlyAccess = true;
         datas.bEnableShare = true;

@@ -64,7 +64,7 @@ public class MenuTests : GameTest
         SavedPlayer player = LANROREX_SavedVariables.GetCurPlayerDatas();
         Assert.Equal("Player_1", player.sId);
         Assert.Equal(new[] { true, false, false, false, false }, player.tSavedLevels.Select(l => l.bIsUnlocked));
-        Assert.Equal(new[] { "TowerArrow", "TowerCanon", "TowerBlock" }, player.dUnlockedTowers.Keys);
+        Assert.Equal(LANROREX_Datas.Instance.tTowersName, player.dUnlockedTowers.Keys);
         Assert.DoesNotContain(true, player.dUnlockedTowers.Values);
         Assert.Equal(0, UnityAnalytics.events.Single(e => e.Key == "Slot_Clicked").Value["Nb_Stars"]);
     }
