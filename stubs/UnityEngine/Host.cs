@@ -239,8 +239,8 @@ namespace UnityEngine
                 MonoBehaviour[] mbs = go.GetComponentsInChildren<MonoBehaviour>(true);
                 foreach (MonoBehaviour mb in mbs) if (Running(mb)) Call(mb, "OnDisable", null, false);
                 foreach (MonoBehaviour mb in mbs) if (mb.awoken) Call(mb, "OnDestroy", null, false);
-                foreach (Component c in go.GetComponentsInChildren<Component>(true)) { c.destroyed = true; (c as MonoBehaviour)?.StopAllCoroutines(); }
                 foreach (Transform t in go.GetComponentsInChildren<Transform>(true)) t.gameObject.destroyed = true;
+                foreach (Component c in go.GetComponentsInChildren<Component>(true)) { c.destroyed = true; (c as MonoBehaviour)?.StopAllCoroutines(); }
                 if (go.transform.parentT != null) go.transform.parentT.children.Remove(go.transform);
                 RemoveRoot(go);
                 return;
