@@ -13,32 +13,18 @@ public class CameraTests : GameTest
         s.Ok();
     }
 
-    /// <summary>A left-button drag of dx pixels from the screen centre, held until the camera settles, then released.</summary>
-    void Drag(float dx) { Drag(dx, new Vector3(640, 360, 0)); }
-    void Drag(float dx, Vector3 p)
-    {
-        Input.PressMouse(0, p);
-        Host.Step(Host.FrameTime);
-        for (int i = 1; i <= 10; i++) { Input.mousePosition = p + new Vector3(dx, 0, 0) * i / 10; Host.Step(Host.FrameTime); }
-        Host.Run(1);
-        Input.ReleaseMouse(0, Input.mousePosition);
-        Host.Run(1);
-    }
-
-    void Wheel(float v) { for (int i = 0; i < 5; i++) { Input.SetAxis("Mouse ScrollWheel", v); Host.Step(Host.FrameTime); } Host.Run(2); }
-
     [Fact]
     public void ADragPansAndTheWheelZoomsWithinTheLimits()
     {
         Play();
-        Drag(-200);
+        LevelScene.Drag(-200);
         Assert.InRange(Cam.x, 1, 3);
         Assert.Equal(-5, Cam.z, 2);
-        for (int i = 0; i < 6; i++) Drag(-600);
+        for (int i = 0; i < 6; i++) LevelScene.Drag(-600);
         Assert.Equal(10, Cam.x, 2);
-        Wheel(1);
+        LevelScene.Wheel(1);
         Assert.Equal(5, Cam.y, 2);
-        Wheel(-1);
+        LevelScene.Wheel(-1);
         Assert.Equal(10, Cam.y, 2);
         Assert.Empty(Host.Errors);
     }
@@ -48,11 +34,11 @@ public class CameraTests : GameTest
     {
         Play();
         CameraControl.Disable();
-        Drag(-200);
-        Wheel(1);
+        LevelScene.Drag(-200);
+        LevelScene.Wheel(1);
         Assert.Equal(new Vector3(0, 10, -5), Cam);
         CameraControl.Enable();
-        Drag(-200);
+        LevelScene.Drag(-200);
         Assert.True(Cam.x > 1);
     }
 
@@ -92,7 +78,7 @@ public class CameraTests : GameTest
     {
         Play();
         Host.Step(Host.FrameTime);
-        Drag(-200, s.mainCamera.WorldToScreenPoint(new Vector3(0, 0.1f, 4)));
+        LevelScene.Drag(-200, s.mainCamera.WorldToScreenPoint(new Vector3(0, 0.1f, 4)));
         Assert.False(s.towerButtons.isOn);
         Vector3 p = s.mainCamera.WorldToScreenPoint(new Vector3(0, 0.1f, 4));
         Input.PressMouse(0, p);
@@ -122,7 +108,7 @@ public class CameraTests : GameTest
     public void AWaveIntroShowsTheSpawnAndThenGoesBack()
     {
         Play();
-        Drag(-200);
+        LevelScene.Drag(-200);
         Vector3 inGame = Cam;
         UICamera.Click(s.hud.goBtnSpawn);
         Assert.Equal(s.cameraControl.trsfCameraSpawnPosition.position, Cam);

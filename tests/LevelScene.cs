@@ -256,4 +256,23 @@ public class LevelScene
         d.capsCollider.isTrigger = true;
         return t;
     }
+
+    /// <summary>A left-button drag of dx pixels from a screen point (the centre by default), held until the camera settles, then released.</summary>
+    public static void Drag(float dx, Vector3? from = null)
+    {
+        Vector3 p = from ?? new Vector3(640, 360, 0);
+        Input.PressMouse(0, p);
+        Host.Step(Host.FrameTime);
+        for (int i = 1; i <= 10; i++) { Input.mousePosition = p + new Vector3(dx, 0, 0) * i / 10; Host.Step(Host.FrameTime); }
+        Host.Run(1);
+        Input.ReleaseMouse(0, Input.mousePosition);
+        Host.Run(1);
+    }
+
+    /// <summary>The mouse wheel turned for five frames, then time for the camera to settle.</summary>
+    public static void Wheel(float v)
+    {
+        for (int i = 0; i < 5; i++) { Input.SetAxis("Mouse ScrollWheel", v); Host.Step(Host.FrameTime); }
+        Host.Run(2);
+    }
 }
