@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's components that keep state for scripts: camera, animation,
 // audio, renderers and materials, particles, legacy GUI. Nothing is drawn or heard.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -94,7 +93,7 @@ namespace UnityEngine
     }
 
     /// <summary>Plays its clips for their length and sends the events a clip carries to the object.</summary>
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed class Animation : Behaviour
     {
         public AnimationClip clip;
         public List<AnimationClip> clips = new List<AnimationClip>();
@@ -120,8 +119,6 @@ namespace UnityEngine
         }
         public AnimationState this[string name] { get { AnimationState s; return States.TryGetValue(name, out s) ? s : null; } }
         public void AddClip(AnimationClip c, string newName) { c.name = newName; clips.Add(c); States[newName] = new AnimationState { name = newName, clip = c, wrapMode = c.wrapMode }; }
-        public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
-        public IEnumerator GetEnumerator() { return States.Values.ToList().GetEnumerator(); }
 
         public bool isPlaying { get { return States.Values.Any(s => s.enabled); } }
         public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
@@ -137,15 +134,11 @@ namespace UnityEngine
             return true;
         }
         public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
         public AnimationState CrossFadeQueued(string animation)
         {
             if (!isPlaying) Play(animation); else queued.Enqueue(animation);
             return this[animation];
         }
-        public void Stop() { foreach (AnimationState s in States.Values) { s.enabled = false; s.time = 0; } queued.Clear(); }
-        public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0; } }
-        public void Sample() { }
 
         internal override void EngineUpdate(float dt, float unscaledDt)
         {
@@ -178,7 +171,6 @@ namespace UnityEngine
     public sealed class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1;
-        public static bool pause { get; set; }
     }
 
     /// <summary>Keeps the state scripts set; a clip with a length stops playing once it has run through.</summary>
@@ -186,12 +178,8 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
-        public float pitch { get; set; } = 1;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; }
         public bool ignoreListenerVolume { get; set; }
-        public float minDistance { get; set; } = 1;
         public float time { get; set; }
         public bool isPlaying { get; private set; }
         /// <summary>How many times Play was called and the last clip played as a one-shot (nothing is heard).</summary>
@@ -200,9 +188,7 @@ namespace UnityEngine
 
         public void Play() { isPlaying = true; time = 0; playCount++; }
         public void Stop() { isPlaying = false; time = 0; }
-        public void Pause() { isPlaying = false; }
         public void PlayOneShot(AudioClip c) { lastOneShot = c; }
-        public void PlayOneShot(AudioClip c, float volumeScale) { lastOneShot = c; }
         internal override void EngineUpdate(float dt, float unscaledDt)
         {
             if (!isPlaying) return;
@@ -211,46 +197,31 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object
-    {
-        public int width { get; set; } = 64;
-        public int height { get; set; } = 64;
-    }
+    public class Texture : Object { }
     public sealed class Texture2D : Texture
     {
         public Texture2D() { }
-        public Texture2D(int w, int h) { width = w; height = h; }
-    }
-
-    public sealed class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
     }
 
     public class Material : Object
     {
         [NonSerialized] Dictionary<string, object> props = new Dictionary<string, object>();
-        public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
         public Material(Material source)
         {
-            name = source.name; shader = source.shader; renderQueue = source.renderQueue;
+            name = source.name; renderQueue = source.renderQueue;
             props = new Dictionary<string, object>(source.props);
         }
-        public Material(Shader shader) { this.shader = shader; }
         public Material() { }
         T Get<T>(string key, T def) { object v; return props.TryGetValue(key, out v) ? (T)v : def; }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
         public Color GetColor(string n) { return Get(n, Color.white); }
         public void SetColor(string n, Color c) { props[n] = c; }
         public Texture GetTexture(string n) { return Get<Texture>(n, null); }
         public void SetTexture(string n, Texture t) { props[n] = t; }
         public Vector4 GetVector(string n) { return Get(n, new Vector4()); }
         public void SetVector(string n, Vector4 v) { props[n] = v; }
-        public float GetFloat(string n) { return Get(n, 0f); }
-        public void SetFloat(string n, float v) { props[n] = v; }
         public Vector2 GetTextureOffset(string n) { return Get(n + "_ST_Offset", Vector2.zero); }
         public void SetTextureOffset(string n, Vector2 v) { props[n + "_ST_Offset"] = v; }
     }
@@ -259,8 +230,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool useLightProbes { get; set; }
-        public bool castShadows { get; set; } = true;
-        public bool receiveShadows { get; set; } = true;
         public Material sharedMaterial { get; set; }
         [NonSerialized] Material instance;
         /// <summary>Like Unity: the first read makes this renderer its own copy of the shared material.</summary>
@@ -273,8 +242,6 @@ namespace UnityEngine
             }
             set { instance = value; sharedMaterial = value; }
         }
-        public Material[] materials { get { return new[] { material }; } set { material = value.FirstOrDefault(); } }
-        public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } set { sharedMaterial = value.FirstOrDefault(); } }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
         /// <summary>In the view of an enabled camera that renders its layer.</summary>
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy && Object.FindObjectsOfType(typeof(Camera)).Cast<Camera>().Any(c => c.enabled && (c.cullingMask & 1 << gameObject.layer) != 0 && c.Sees(bounds.center)); } }
@@ -288,12 +255,8 @@ namespace UnityEngine
         }
     }
     public class MeshRenderer : Renderer { }
-    public class Mesh : Object { }
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set; }
-        public bool updateWhenOffscreen { get; set; }
-        public Transform rootBone { get; set; }
     }
     public sealed class TrailRenderer : Renderer { public float time { get; set; } = 5; }
     public sealed class LineRenderer : Renderer { }
@@ -301,24 +264,16 @@ namespace UnityEngine
     /// <summary>Keeps its playing state and a particle count; nothing is simulated.</summary>
     public sealed class ParticleSystem : Component
     {
-        public bool playOnAwake { get; set; } = true;
         public bool loop { get; set; } = true;
         public float duration { get; set; } = 5;
-        public bool enableEmission { get; set; } = true;
-        public float emissionRate { get; set; } = 10;
-        public float startDelay { get; set; }
-        public float startLifetime { get; set; } = 5;
         public float time { get; set; }
         public bool isPlaying { get; private set; }
-        public bool isStopped { get { return !isPlaying; } }
         public int particleCount { get; private set; }
         public int playCount { get; private set; }
         public void Play() { isPlaying = true; playCount++; if (!loop) time = 0; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
         public void Clear() { particleCount = 0; }
         public void Emit(int count) { particleCount += count; }
-        public void Simulate(float t) { time += t; }
         internal override void EngineUpdate(float dt, float unscaledDt)
         {
             if (!isPlaying) return;
@@ -327,25 +282,21 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Light : Behaviour { public float intensity { get; set; } = 1; public Color color { get; set; } = Color.white; }
     public sealed class Projector : Behaviour { }
     public sealed class LensFlare : Behaviour { }
     public sealed class GUIText : Behaviour
     {
         public string text { get; set; } = "";
         public int fontSize { get; set; }
-        public Color color { get; set; } = Color.white;
     }
-    public sealed class GUIStyle { public int fontSize; }
+    public sealed class GUIStyle { }
     public sealed class GUISkin : Object { public GUIStyle textArea { get; set; } = new GUIStyle(); }
     public static class GUI
     {
-        public static GUISkin skin { get; set; } = new GUISkin();
         public static string TextArea(Rect position, string text, GUIStyle style) { return text; }
     }
     public static class Gizmos
     {
-        public static Color color { get; set; }
         public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 }
