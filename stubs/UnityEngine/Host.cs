@@ -18,7 +18,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
-        internal static readonly Dictionary<string, int> layerNames = new Dictionary<string, int>();
         static string pendingLevel;
         static AsyncOperation pendingOp;
         static bool inFrame, building;
@@ -44,7 +43,6 @@ namespace UnityEngine
             resources[path] = asset;
         }
         internal static Object LoadResource(string path) { Object o; return resources.TryGetValue(path, out o) ? o : null; }
-        public static void NameLayer(string name, int layer) { layerNames[name] = layer; }
 
         /// <summary>An asset object outside the scene (a prefab): it gets no messages until instantiated.</summary>
         public static GameObject Prefab(string name) { return new GameObject(name, true); }
@@ -78,7 +76,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in roots.ToArray()) DestroyNow(go);
-            roots.Clear(); scenes.Clear(); sceneOrder.Clear(); resources.Clear(); pendingDestroy.Clear(); layerNames.Clear();
+            roots.Clear(); scenes.Clear(); sceneOrder.Clear(); resources.Clear(); pendingDestroy.Clear();
             pendingLevel = null; pendingOp = null; inFrame = false;
             OpenedUrls.Clear(); Errors.Clear(); QuitRequested = false; Platform = RuntimePlatform.LinuxPlayer;
             Time.Reset(); Input.Reset(); Application.loadedLevelName = ""; Application.loadedLevel = 0;

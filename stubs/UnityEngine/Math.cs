@@ -178,7 +178,7 @@ namespace UnityEngine
         {
             int i = Array.IndexOf(names, name);
             if (i >= 0) return i;
-            return Host.layerNames.TryGetValue(name, out i) ? i : -1;
+            return -1;
         }
     }
 
