@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public Bounds bounds { get { Vector3 a, b; float r; Segment(out a, out b, out r); return new Bounds((a + b) * 0.5f, new Vector3(2 * r, 2 * r, 2 * r) + new Vector3(Mathf.Abs(b.x - a.x), Mathf.Abs(b.y - a.y), Mathf.Abs(b.z - a.z))); } }
 
         // World shape as a segment swept by a radius (a box is approximated by it for overlaps).
         internal virtual void Segment(out Vector3 a, out Vector3 b, out float r) { a = b = transform.position; r = 0; }
@@ -89,14 +88,6 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : BoxCollider { }
-
-    public class Rigidbody : Component
-    {
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
-    }
-
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~4;
@@ -119,10 +110,6 @@ namespace UnityEngine
             }
             return found;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             var hits = new List<RaycastHit>();
@@ -132,10 +119,6 @@ namespace UnityEngine
                 if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out h, maxDistance)) hits.Add(h);
             }
             return hits.OrderBy(h => h.distance).ToArray();
-        }
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
-        {
-            return Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && Overlap(c, position, position, radius)).ToArray();
         }
 
         static bool Overlap(Collider c, Vector3 a, Vector3 b, float r)
