@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-        public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1;
         internal static float levelLoadTime;
@@ -36,11 +35,9 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode { None, Escape = 27, Space = 32, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323, Mouse1, Mouse2 }
@@ -49,7 +46,6 @@ namespace UnityEngine
     public static class Input
     {
         static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
-        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static Touch[] touchList = new Touch[0];
 
@@ -57,23 +53,20 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return held[button]; }
         public static bool GetMouseButtonDown(int button) { return down[button]; }
         public static bool GetMouseButtonUp(int button) { return up[button]; }
-        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
+        public static bool GetKey(KeyCode key) { return false; }
         public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0; }
         public static int touchCount { get { return touchList.Length; } }
         public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
         public static Touch GetTouch(int index) { return touchList[index]; }
-        public static bool multiTouchEnabled { get; set; } = true;
 
         // Host side: a press or release counts for the next frame only; held stays until released.
         public static void PressMouse(int button, Vector3 position) { mousePosition = position; held[button] = true; down[button] = true; }
         public static void ReleaseMouse(int button, Vector3 position) { mousePosition = position; held[button] = false; up[button] = true; }
-        public static void SetKey(KeyCode key, bool pressed) { if (pressed) keys.Add(key); else keys.Remove(key); }
         public static void SetAxis(string name, float value) { axes[name] = value; }
         public static void SetTouches(params Touch[] list) { touchList = list ?? new Touch[0]; }
 
         internal static void EndFrame() { Array.Clear(down, 0, 3); Array.Clear(up, 0, 3); axes.Remove("Mouse ScrollWheel"); }
-        internal static void Reset() { EndFrame(); Array.Clear(held, 0, 3); keys.Clear(); axes.Clear(); touchList = new Touch[0]; mousePosition = Vector3.zero; }
+        internal static void Reset() { EndFrame(); Array.Clear(held, 0, 3); axes.Clear(); touchList = new Touch[0]; mousePosition = Vector3.zero; }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
@@ -83,12 +76,9 @@ namespace UnityEngine
         public static string loadedLevelName { get; internal set; } = "";
         public static int loadedLevel { get; internal set; }
         public static RuntimePlatform platform { get { return Host.Platform; } }
-        public static bool isEditor { get { return platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static int targetFrameRate { get; set; } = -1;
         public static bool genuineCheckAvailable { get { return false; } }
         public static bool genuine { get { return true; } }
-        public static bool isLoadingLevel { get; internal set; }
         public static void LoadLevel(string name) { Host.RequestLoad(name); }
         public static AsyncOperation LoadLevelAsync(string levelName) { return Host.RequestLoad(levelName); }
         public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
@@ -130,9 +120,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
         public static void Save()
         {
             string p = FilePath;
@@ -149,8 +136,6 @@ namespace UnityEngine
     public static class Resources
     {
         public static Object Load(string path) { return Host.LoadResource(path); }
-        public static T Load<T>(string path) where T : Object { return Host.LoadResource(path) as T; }
-        public static Object Load(string path, Type type) { Object o = Host.LoadResource(path); return type.IsInstanceOfType(o) ? o : null; }
         public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path), done = true }; }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
     }
@@ -160,18 +145,14 @@ namespace UnityEngine
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
         public static float dpi { get; set; } = 96;
-        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
     }
 
     public static class Debug
     {
         public static bool Quiet;
         public static void Log(object message) { if (!Quiet) Console.WriteLine(message); }
-        public static void LogWarning(object message) { if (!Quiet) Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { Host.Errors.Add(e); Console.Error.WriteLine(e); }
-        public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
     }
 
     public static class QualitySettings { public static int vSyncCount { get; set; } }
