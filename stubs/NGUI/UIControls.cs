@@ -5,23 +5,18 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using UnityEngine;
 
-/// <summary>A handler as a scene wires it: a script and the name of its method, or a callback.</summary>
+/// <summary>A handler as a scene wires it: a script and the name of its method.</summary>
 [Serializable]
 public class EventDelegate
 {
-	public delegate void Callback();
-
 	public MonoBehaviour target;
 	public string methodName;
-	[NonSerialized] Callback mCallback;
 
 	public EventDelegate() { }
-	public EventDelegate(Callback call) { mCallback = call; }
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
 	public bool Execute()
 	{
-		if (mCallback != null) { mCallback(); return true; }
 		if (target == null || string.IsNullOrEmpty(methodName)) return false;
 		for (Type t = target.GetType(); t != null; t = t.BaseType)
 		{
