@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 [System.Serializable]
 public class Ability{
-	public int ID;
 	public string name="Ability";
 	public string desp=string.Empty;
 	public Texture icon;
