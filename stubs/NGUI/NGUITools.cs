@@ -1,4 +1,4 @@
-// Stand-in for NGUI's NGUITools, RealTime and UICamera's event dispatch (click, press).
+// Stand-in for NGUI's NGUITools, RealTime and UICamera's event dispatch (click, press, hover).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -47,6 +47,7 @@ public static class UICamera
 {
 	public static void Click(GameObject go) { Send(go, "OnClick", null); }
 	public static void Press(GameObject go, bool pressed) { Send(go, "OnPress", pressed); }
+	public static void Hover(GameObject go, bool over) { Send(go, "OnHover", over); }
 
 	static void Send(GameObject go, string message, object arg)
 	{

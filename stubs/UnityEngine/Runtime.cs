@@ -46,6 +46,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
+        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static Touch[] touchList = new Touch[0];
 
@@ -53,7 +54,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return held[button]; }
         public static bool GetMouseButtonDown(int button) { return down[button]; }
         public static bool GetMouseButtonUp(int button) { return up[button]; }
-        public static bool GetKey(KeyCode key) { return false; }
+        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0; }
         public static int touchCount { get { return touchList.Length; } }
         public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
@@ -62,11 +63,12 @@ namespace UnityEngine
         // Host side: a press or release counts for the next frame only; held stays until released.
         public static void PressMouse(int button, Vector3 position) { mousePosition = position; held[button] = true; down[button] = true; }
         public static void ReleaseMouse(int button, Vector3 position) { mousePosition = position; held[button] = false; up[button] = true; }
+        public static void SetKey(KeyCode key, bool pressed) { if (pressed) keys.Add(key); else keys.Remove(key); }
         public static void SetAxis(string name, float value) { axes[name] = value; }
         public static void SetTouches(params Touch[] list) { touchList = list ?? new Touch[0]; }
 
         internal static void EndFrame() { Array.Clear(down, 0, 3); Array.Clear(up, 0, 3); axes.Remove("Mouse ScrollWheel"); }
-        internal static void Reset() { EndFrame(); Array.Clear(held, 0, 3); axes.Clear(); touchList = new Touch[0]; mousePosition = Vector3.zero; }
+        internal static void Reset() { EndFrame(); Array.Clear(held, 0, 3); keys.Clear(); axes.Clear(); touchList = new Touch[0]; mousePosition = Vector3.zero; }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
