@@ -351,6 +351,7 @@ public class DoorAndMenuTests : EffectsTest
     [Fact] public void DoorOpensAndClosesWithItsPathSpawn()
     {
         AI_Door door = null; PathIndicator arrows = null;
+        LANROREX_GameStateRecorder.Init(); // as the level's game manager does in Awake; Spawn records the wave
         Host.Build(() =>
         {
             PathTD path = Path(); arrows = Add<PathIndicator>(path);

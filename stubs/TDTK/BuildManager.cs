@@ -47,7 +47,6 @@ public class BuildManager : MonoBehaviour {
 
 	void Awake(){
 		buildManager=this;
-		LANROREX_GameStateRecorder.Init();
 		for(int i=0; i<towerList.Count; i++) towerList[i].prefabID=i;
 		ClearBuildPoint();
 	}

@@ -80,7 +80,6 @@ public class SpawnManager : MonoBehaviour {
 
 	void Awake(){
 		if(spawnManager==null || !spawnManager.gameObject.activeInHierarchy) spawnManager=this;
-		LANROREX_GameStateRecorder.Init();
 		if(pathList.Count==0) foreach(PathTD p in FindObjectsOfType(typeof(PathTD))) pathList.Add(p);
 		if(defaultPath==null && pathList.Count>0) defaultPath=pathList[0];
 		foreach(Wave w in waves) foreach(SubWave sw in w.subWaves){
