@@ -342,7 +342,7 @@ public class GUI_MAP : MonoBehaviour
 		LANROREX_StaticUtils.DeactivateButton(goPanel);
 		// The recorder is reset and then filled from the level's saved state, so the next scene
 		// resumes at the saved wave and not from the start.
-		LANROREX_GameStateRecorder.Init();
+		LANROREX_GameStateRecorder.ClearSavedDatas();
 		LANROREX_SavedVariables.SetCurLevel(scrptSelectedCastle.scrptLevel);
 		LANROREX_GameStateRecorder.LoadFromSavedLevel(scrptSelectedCastle.scrptLevel);
 		LANROREX_Loading.GetInstance().LoadLevel(scrptSelectedCastle.scrptLevel.sLevelName); 

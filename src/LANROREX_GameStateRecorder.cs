@@ -144,6 +144,7 @@ public class LANROREX_GameStateRecorder : MonoBehaviour
 	public static void ClearSavedDatas()
 	{
 		bHasToLoadSavedState = false;
+		bOneWaveHasBeenLaunched = false;
 
 		iWaveIndice = -1;
 

@@ -181,13 +181,13 @@ public class GameOverTests : GameTest
         Assert.Equal(stars, Profile.tSavedLevels[0].iScore);
     }
 
-    /// <summary>Three waves of two creeps the towers kill and one that leaks; plays waves 1 and 2 (to their end).</summary>
-    static LevelScene TwoWavesPlayed()
+    /// <summary>Three waves (or as many as given) of two creeps the towers kill and one that leaks; plays waves 1 and 2 (to their end).</summary>
+    static LevelScene TwoWavesPlayed(int waves = 3)
     {
         var s = Level(l =>
         {
             l.Preplace(l.arrow, new Vector3(0, 0, 2)); l.Preplace(l.canon, new Vector3(2, 0, 2));
-            l.spawn.waves = Enumerable.Range(0, 3).Select(i => { SubWave tough = l.Sub(l.creep, 1); tough.overrideHP = 1000; return LevelScene.Wave(10, l.Sub(l.creep, 2), tough); }).ToArray();
+            l.spawn.waves = Enumerable.Range(0, waves).Select(i => { SubWave tough = l.Sub(l.creep, 1); tough.overrideHP = 1000; return LevelScene.Wave(10, l.Sub(l.creep, 2), tough); }).ToArray();
         });
         for (int w = 0; w < 2; w++) { Spawn(s); RunUntil(() => s.spawn.waves[w].cleared); }
         return s;
@@ -228,15 +228,19 @@ public class GameOverTests : GameTest
         Assert.Empty(Host.Errors);
     }
 
-    [Fact]
-    public void PlayAtTheSavedWaveFromTheMap()
+    /// <summary>From the map after the pause menu's Menu, or after a won level's Next (which keeps the recorder).</summary>
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void PlayAtTheSavedWaveFromTheMap(bool won)
     {
-        var s = TwoWavesPlayed();
-        Pause(s);
-        Click(s.pause, "Menu");
+        var s = TwoWavesPlayed(won ? 2 : 3);
+        if (won) { RunUntil(() => s.gameOver.gameObject.activeSelf); Click(s.gameOver, "Next"); }
+        else { Pause(s); Click(s.pause, "Menu"); }
         RunUntil(() => Application.loadedLevelName == "MenuMap");
         Host.Frames(3);
         GUI_MAP map = UnityEngine.Object.FindObjectOfType<GUI_MAP>();
+        RunUntil(() => !map.scrptCameraMap.bIntro);
         Vector3 castle = map.camMenu.WorldToScreenPoint(GameObject.Find("Castle0").transform.position);
         Input.PressMouse(0, castle);
         Host.Frames(1);
@@ -248,14 +252,20 @@ public class GameOverTests : GameTest
         Assert.Empty(Towers);
         Assert.Equal(270, ResourceManager.GetResourceVal());
         Assert.Equal(19, GameControl.GetPlayerLife());
-        Assert.Equal("Wave 2/3", s.hud.lbWave.text);
+        Assert.Equal(won ? "Wave 2/2" : "Wave 2/3", s.hud.lbWave.text);
         Assert.Empty(Host.Errors);
     }
 
+    /// <summary>Before any wave of this run, after a run whose wave was launched and then restarted.</summary>
     [Fact]
     public void RestartAtTheLastWaveBeforeAnyWaveIsAPlainRestart()
     {
         var s = Level(l => l.Preplace(l.arrow, new Vector3(0, 0, 2)));
+        Spawn(s);
+        Pause(s);
+        Click(s.pause, "Restart");
+        s = Reloaded(s);
+        s.Ok();
         Pause(s);
         Click(s.pause, "RestartLastWave");
         Assert.False(LANROREX_GameStateRecorder.HasToLoadSavedState());
