@@ -41,6 +41,7 @@ public class GUI_LevelInfos : MonoBehaviour
         // The big-wave mode unlocks only after the normal level has at least one star.
         if (lvl.iScore > 0)
         {
+            scrptBtnPlayBigWave.enabled = true;
             scrptBtnPlayBigWave.defaultColor = Color.white;
             scrptBtnPlayBigWave.disabledColor = Color.white;
             sprtBtnBigWave.color = Color.white;

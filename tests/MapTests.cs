@@ -187,6 +187,14 @@ public class MapTests : GameTest
         UICamera.Click(infos.goBigWaveButton);
         Host.Run(2);
         Assert.Equal("MenuMap", Application.loadedLevelName);
+        Open(1, p => p.tSavedLevels[1].iScore = p.tSavedLevels[1].iPrevScore = 1);
+        Pick(0);
+        Assert.True(InfosShown && map.scrptLvlInfos.goLockBigWave.activeSelf);
+        Pick(1);
+        Assert.False(map.scrptLvlInfos.goLockBigWave.activeSelf);
+        UICamera.Click(map.scrptLvlInfos.goBigWaveButton);
+        Assert.Equal("big_wave", EncryptedPlayerPrefs.GetString("mode"));
+        RunUntil(() => Application.loadedLevelName == "Level2");
     }
 
     [Fact]
