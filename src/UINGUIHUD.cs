@@ -287,8 +287,8 @@ public class UINGUIHUD : UINGUIWindow
 			BlockSpawnButton(true);
 			scrptBossMessage.Show(SpawnManager.GetNextWave().subWaves[0].unit.GetComponent<UnitCreep>());
 			
-			// Re-applies the block after the boss message, so the spawn button stays hidden after
-			// this wave too.
+			// Lifts the block once the boss message is gone, so the spawn button shows again when
+			// this wave ends.
 			StartCoroutine(DelayReactiveSpawnButtons(2.5f));
 			StartCoroutine(DelaySpawnAfterGC(2.4f));
 		}
@@ -303,7 +303,7 @@ public class UINGUIHUD : UINGUIWindow
 	IEnumerator DelayReactiveSpawnButtons(float _fDelay)
 	{
 		yield return new WaitForSeconds(_fDelay);
-		BlockSpawnButton(true);
+		BlockSpawnButton(false);
 	}
 		
 	public void BlockSpawnButton(bool _b)

@@ -82,7 +82,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void ABossWaveShowsItsMessageAndKeepsTheSpawnButtonBlocked()
+    public void ABossWaveShowsItsMessageAndTheSpawnButtonReturnsWhenTheBossLeaks()
     {
         var s = Go(l => l.spawn.waves = new[] { l.spawn.waves[1], l.spawn.waves[0] });
         UICamera.Click(s.hud.goBtnSpawn);
@@ -94,7 +94,9 @@ public class LevelTests : GameTest
         Host.Run(2.6f);
         Assert.False(boss.gameObject.activeSelf || model);
         RunUntil(() => s.spawn.waves[0].cleared);
-        Assert.False(s.hud.goBtnSpawn.activeSelf);
+        Host.Step(Host.FrameTime);
+        Assert.Equal(19, GameControl.GetPlayerLife());
+        Assert.True(s.hud.goBtnSpawn.activeSelf);
     }
 
     [Fact]
