@@ -351,7 +351,7 @@ public class UINGUIAbilityButtons : UINGUIWindow
 
 	/// <summary>
 	/// Assumes the new ability sits in the active list at the index equal to the current button
-	/// count. Spacing here is 130, e.g. with 3 buttons and Left the new one is at x = -390.
+	/// count. Spacing is 160, as in InitButtons, e.g. with 3 buttons and Left the new one is at x = -480.
 	/// </summary>
 	public void OnExtendAbilityButtons(Perk perk)
 	{
@@ -359,13 +359,13 @@ public class UINGUIAbilityButtons : UINGUIWindow
 		Vector3 offset = Vector3.zero;
 
 		if (buttonOrientation == _Orientation.Right)
-			offset = new Vector3(nbActiveAbilities * 130, 0, 0);
+			offset = new Vector3(nbActiveAbilities * 160, 0, 0);
 		else if (buttonOrientation == _Orientation.Left)
-			offset = new Vector3(-nbActiveAbilities * 130, 0, 0);
+			offset = new Vector3(-nbActiveAbilities * 160, 0, 0);
 		else if (buttonOrientation == _Orientation.Down)
-			offset = new Vector3(0, -nbActiveAbilities * 130, 0);
+			offset = new Vector3(0, -nbActiveAbilities * 160, 0);
 		else if (buttonOrientation == _Orientation.Up)
-			offset = new Vector3(0, nbActiveAbilities * 130, 0);
+			offset = new Vector3(0, nbActiveAbilities * 160, 0);
 
 		abilityButtons.Add(abilityButtons[0].CloneItem("AbilityTower" + (nbActiveAbilities + 1), offset));
 		UIEventListener.Get(abilityButtons[nbActiveAbilities].rootObj).onPress += OnAbilityButton;

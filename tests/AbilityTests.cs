@@ -234,6 +234,7 @@ public class AbilityTests : GameTest
         Assert.Equal(2, s.abilityButtons.abilityButtons.Count);
         Assert.True(Button(1).rootObj.activeInHierarchy);
         Assert.Equal("AirStrike", Button(1).spriteIcon.spriteName);
+        Assert.Equal(Button(0).rootObj.transform.localPosition + new Vector3(-160, 0, 0), Button(1).rootObj.transform.localPosition);
         AimAt(1, new Vector3(0, 0, -2));
         Assert.Equal(1, AbilityManager.GetSelectedAbilityID());
         Assert.Empty(Host.Errors);
