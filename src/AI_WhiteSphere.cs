@@ -19,7 +19,7 @@ public class AI_WhiteSphere : MonoBehaviour {
 		bDisableAtEnd = _bDisableAtEnd;
 	
 		fTo = _fTo;
-		mat = renderer.material;
+		mat = rdr.material;
 		fFactor = _fFactor;
 		vInterpolate = new Vector4(1f, 1f, 1f, _fFrom);
 		

@@ -148,6 +148,11 @@ public class CameraControl : MonoBehaviour {
 		// initilize instance
 		instance=this;
 		curCam.transform.position=thisT.position;
+		// The scene's limits are the base ones; the lowered camera only widens the current limits.
+		minPosXInit=minPosX;
+		maxPosXInit=maxPosX;
+		minPosZInit=minPosZ;
+		maxPosZInit=maxPosZ;
 	}
 	
 	void Start(){
@@ -156,10 +161,10 @@ public class CameraControl : MonoBehaviour {
 	
 	public void Init(){
 		// Set range of position for camera
-		minPosXInit=minPosX;
-		maxPosXInit=maxPosX;
-		minPosZInit=minPosZ;
-		maxPosZInit=maxPosZ;
+		minPosX=minPosXInit;
+		maxPosX=maxPosXInit;
+		minPosZ=minPosZInit;
+		maxPosZ=maxPosZInit;
 		posXMedian=(minPosX+maxPosX)/2f;
 		posZMedian=(minPosZ+maxPosZ)/2f;
 		trsfCamTarget2.position=vInitPos;
@@ -415,10 +420,12 @@ public class CameraControl : MonoBehaviour {
 				}
 				 if(Input.GetKey(KeyCode.UpArrow)||Input.GetKey(KeyCode.DownArrow)
                     ||Input.GetKey(KeyCode.LeftArrow)||Input.GetKey(KeyCode.RightArrow)){
+					// Keys move from where the target is now, scaled by its height as a drag is.
+					fHeightFactor=trsfCamTarget.position.y/fInitHeight;
+					vOffSet=trsfCamTarget.position;
 					
 					if(Input.GetKey(KeyCode.UpArrow)){
-						// The speed is 30 units per second, scaled by height; vOffSet carries the
-						// last drag result.
+						// The speed is 30 units per second, scaled by height.
 						vOffSet+=Vector3.forward*fHeightFactor*deltaT*30;
 					}
 					else if(Input.GetKey(KeyCode.DownArrow)){

@@ -30,11 +30,11 @@ public class LANROREX_StaticUtils : MonoBehaviour
     }
 
     /// <summary>
-    /// Calls NGUI only when the state actually changes.
+    /// Calls NGUI only when the object's own flag or its state in the hierarchy differs from _b.
     /// </summary>
     public static void NGUIActivate(GameObject _go, bool _b)
     {
-        if (_go.activeInHierarchy != _b)
+        if (_go.activeInHierarchy != _b || _go.activeSelf != _b)
         {
             NGUITools.SetActive(_go, _b);
         }

@@ -65,11 +65,11 @@ public class LANROREX_TowerMarket : MonoBehaviour
     }
 
     /// <summary>
-    /// An empty name means nothing is shown yet; a name not yet created would throw.
+    /// An empty or null name means nothing is shown yet; a name not yet created would throw.
     /// </summary>
     private void HideTower(string _sTowerName)
     {
-        if (_sTowerName != string.Empty)
+        if (!string.IsNullOrEmpty(_sTowerName))
         {
             dTowers[_sTowerName].gameObject.SetActive(false);
         }

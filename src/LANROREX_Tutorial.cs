@@ -172,7 +172,7 @@ public class LANROREX_Tutorial : MonoBehaviour
             NextStep();
         }
 
-        if (iCurStep == 19)
+        if (iCurStep == 20)
         {
             uiTowerButtons.evtTowerBuild -= OnTowerBuilt;
         }

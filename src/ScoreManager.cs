@@ -49,7 +49,7 @@ public class ScoreManager : MonoBehaviour {
 	/// While timeEnd is still negative the run hasn't ended, so elapsed time is measured up to the
 	/// current time.
 	/// </summary>
-	public static float GetTimeEscalated(){ if(instance.timeEnd<0) return RealTime.time-instance.timeStart; return instance.timeEnd-instance.timeStart;}
+	public static float GetTimeEscalated(){ if(instance.timeEnd<0) return Time.time-instance.timeStart; return instance.timeEnd-instance.timeStart;}
 	public static bool GainScoreOverTime(){ if(instance.scoreGainPerTimeInterval>0) return true; return false; }
 	
 	public static void Init(){
@@ -68,7 +68,7 @@ public class ScoreManager : MonoBehaviour {
 		instance=this;
 		playerScore=0;
 		displayScore=0;
-		scoreGainOverTimeInterval=Mathf.Min(1, scoreGainOverTimeInterval);
+		scoreGainOverTimeInterval=Mathf.Max(1, scoreGainOverTimeInterval);
 	}
 
     IEnumerator ScoreCounterRoutine ()

@@ -40,6 +40,8 @@ public class TWEAK_TrailEnablerer : MonoBehaviour {
 	
 	public void DisableTrail()
 	{
+		// A restore still waiting would enable the trail again.
+		StopAllCoroutines() ; 
 		tr.enabled = false ; 
 		
 		if (trAdd)

@@ -18,7 +18,7 @@ public class TWEAK_TurretEventFiringReceiver : MonoBehaviour {
 	bool bInited = false ; 
 	int iCurId = -1 ; 
 	
-	void Start () {
+	void OnEnable () {
 		if (scrptTower != null)
 		{
 			scrptTower.onTowerFiring += OnTowerIsFiring ; 
@@ -33,6 +33,7 @@ public class TWEAK_TurretEventFiringReceiver : MonoBehaviour {
 			if (bInited)
 			{
 				AudioManager.StopLoopingSound(iCurId) ; 
+				iCurId = -1 ; 
 			}
 		}
 	}
@@ -55,9 +56,10 @@ public class TWEAK_TurretEventFiringReceiver : MonoBehaviour {
 			
 			if (acSound != null)
 			{
+				// A looping sound still playing (its particle has ended) is kept, not started twice.
 				if (bLoopingSound)
 				{
-					iCurId = AudioManager.PlayLoopingSound(acSound, trsfCur.position) ; 
+					if (iCurId == -1) iCurId = AudioManager.PlayLoopingSound(acSound, trsfCur.position) ; 
 				}
 				else
 				{
@@ -68,11 +70,13 @@ public class TWEAK_TurretEventFiringReceiver : MonoBehaviour {
 			particle.Play() ; 
 		}
 		
-		else if ((!_bFiring) && (particle.isPlaying))
+		// The looping sound is stopped even when a non-looping particle has already ended.
+		else if ((!_bFiring) && (particle.isPlaying || iCurId != -1))
 		{
 			if ((acSound != null) && (bLoopingSound))
 			{
 				AudioManager.StopLoopingSound(iCurId) ;
+				iCurId = -1 ; 
 			}
 			
 			// A non-looping particle is left to finish on its own.

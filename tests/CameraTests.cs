@@ -29,6 +29,28 @@ public class CameraTests : GameTest
         Assert.Empty(Host.Errors);
     }
 
+    static void Key(KeyCode k, float seconds) { Input.SetKey(k, true); Host.Run(seconds); Input.SetKey(k, false); Host.Run(1); }
+
+    [Fact]
+    public void ArrowKeysPanFromTheCameraAtItsHeightAndInitKeepsTheBaseLimits()
+    {
+        s = LevelScene.Start(setup: l => l.cameraControl.iAddXZoom = 5);
+        s.Ok();
+        Key(KeyCode.RightArrow, 0.2f);
+        Assert.InRange(Cam.x, 4, 8);
+        LevelScene.Wheel(1);
+        float x = Cam.x;
+        Input.SetKey(KeyCode.UpArrow, true);
+        Host.Run(0.2f);
+        Assert.Equal(5, Cam.y, 1);
+        Assert.Equal(x, Cam.x, 1);
+        Input.SetKey(KeyCode.UpArrow, false);
+        s.cameraControl.Init();
+        Host.Run(2);
+        for (int i = 0; i < 6; i++) LevelScene.Drag(-600);
+        Assert.Equal(10, Cam.x, 2);
+    }
+
     [Fact]
     public void TheCameraStaysWhileDisabled()
     {

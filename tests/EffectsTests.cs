@@ -207,7 +207,7 @@ public class MaterialTests : EffectsTest
 
     [Fact] public void WhiteSphereFadesOut()
     {
-        var s = On<AI_WhiteSphere>(); s.rdr = Add<MeshRenderer>(s);
+        var s = On<AI_WhiteSphere>(); s.rdr = On<MeshRenderer>();
         System.Func<float> alpha = () => s.rdr.material.GetVector("_echoRGBA").w;
         s.SetDirectValue(0.3f); Equal(0.3f, alpha());
         s.LaunchInterpolation(1, 0, -0.5f, true);
@@ -335,14 +335,20 @@ public class CreepAndTowerTests : EffectsTest
 
     [Fact] public void TurretReceiverPlaysWhileFiring()
     {
-        var tower = On<UnitTower>(); tower.built = true;
-        var r = Add<TWEAK_TurretEventFiringReceiver>(tower); r.scrptTower = tower; r.trsfCur = tower.transform;
+        var r = Built<TWEAK_TurretEventFiringReceiver>(x => { x.scrptTower = Add<UnitTower>(x); x.trsfCur = x.transform; });
+        UnitTower tower = r.scrptTower; tower.built = true;
         r.particle = Add<ParticleSystem>(tower); r.acSound = new AudioClip(); r.bLoopingSound = r.bLoopingParticle = true;
         Clips(r.aniAniSolver = Add<Animation>(tower), r.aniClip = Clip("Fire"));
         var creep = On<UnitCreep>(); tower.OnCreepEnter(creep); Step();
         True(r.particle.isPlaying && Playing(r.acSound).loop && r.aniAniSolver.IsPlaying("Fire"));
         tower.OnCreepExit(creep); Step();
         False(r.particle.isPlaying); Null(Playing(r.acSound));
+        // Disabled and enabled again, it still plays; a loop outlasting a short particle stops with the firing.
+        r.enabled = false; r.enabled = true; r.particle.loop = r.bLoopingParticle = false; r.particle.duration = 0.1f;
+        tower.OnCreepEnter(creep); Run(1.2f);
+        True(!r.particle.isPlaying && Playing(r.acSound).loop);
+        tower.OnCreepExit(creep); Step();
+        Null(Playing(r.acSound));
     }
 }
 

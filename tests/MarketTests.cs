@@ -106,6 +106,11 @@ public class MarketTests : GameTest
         Assert.Same(orc, gui.scrptMarket.GetSelectedTower());
         Assert.True(orc.gameObject.activeSelf && !orc2.gameObject.activeSelf);
 
+        LANROREX_TowerMarket bare = null; // a showroom with no first tower
+        Host.Build(() => { bare = new GameObject("Bare").AddComponent<LANROREX_TowerMarket>(); bare.tTowers = gui.scrptMarket.tTowers; bare.trsfSpawnPoint = bare.transform; });
+        bare.ShowTower("TowerDragonV1");
+        Assert.Equal("TowerDragonV1", bare.GetSelectedTower().name);
+
         UICamera.Click(Find("Home"));
         Assert.False(Find("Home").GetComponent<UIButton>().enabled);
         RunUntil(() => Application.loadedLevelName == "MenuMap");
