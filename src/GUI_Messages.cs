@@ -33,6 +33,7 @@ public class GUI_Messages : MonoBehaviour {
 
 	private StaticCollection.EventSimple evtAnswer;
 
+	// The time scale OK() restores: the one that ran before the first of the open popups.
 	private float fCurTimeDelta;
     public GameObject goImgToDuplicate;
     private GameObject[] tdoDuplicateImgs;
@@ -101,8 +102,8 @@ public class GUI_Messages : MonoBehaviour {
     /// </summary>
     public void ShowMessageOKImage(string _sTitle, string _sText, string _sDamage, string _sImageName, StaticCollection.EventSimple _evtAnswer)
     {
+        if (bMessageAvailable) fCurTimeDelta = Time.timeScale;
         bMessageAvailable = false;
-        fCurTimeDelta = Time.timeScale;
         evtAnswer = _evtAnswer;
 		lblMessageOKImageTextStats.text = _sDamage;
         lblMessageOKImageTitle.text = _sTitle;
@@ -125,8 +126,8 @@ public class GUI_Messages : MonoBehaviour {
 
 
 	public void ShowMessageAbility(string _sAbility, StaticCollection.EventSimple _evtAnswer) {
+		if (bMessageAvailable) fCurTimeDelta = Time.timeScale;
 		bMessageAvailable = false;
-		fCurTimeDelta = Time.timeScale;
 		evtAnswer = _evtAnswer;
 		sprtAbilityIcon.spriteName = _sAbility;
 		sprtAbilityIcon.MakePixelPerfect ();
@@ -160,8 +161,8 @@ public class GUI_Messages : MonoBehaviour {
     public void ShowMessageOKImage(string _sTitle, string _sText,string _sDamages, string[] _tsImageName, StaticCollection.EventSimple _evtAnswer)
     {
 		lblMessageOKImageTextStats.text = _sDamages;
+        if (bMessageAvailable) fCurTimeDelta = Time.timeScale;
         bMessageAvailable = false;
-        fCurTimeDelta = Time.timeScale;
         evtAnswer = _evtAnswer;
         lblMessageOKImageTitle.text = _sTitle;
         lblMessageOKImageText.text = _sText;
@@ -223,8 +224,8 @@ public class GUI_Messages : MonoBehaviour {
     
     
 	public void ShowMessageImage(string _sText, string _sImageName, StaticCollection.EventSimple _evtAnswer) {
+		if (bMessageAvailable) fCurTimeDelta = Time.timeScale;
 		bMessageAvailable = false;
-		fCurTimeDelta = Time.timeScale;
 		Time.timeScale = 0;
 		evtAnswer = _evtAnswer;
 		LANROREX_StaticUtils.NGUIActivate(goPanel,true);

@@ -380,7 +380,8 @@ public class UINGUI : MonoBehaviour
 	IEnumerator GameOver()
 	{
 		// Blocks input for the 0.5 s before the menu appears. This uses scaled time, so at
-		// timeScale 0 the menu would never open.
+		// timeScale 0 the menu would never open. The game over is no longer waiting once started.
+		bGameWaitForGameOverToBeShown = false;
 		bGUIBlocked = true;
 		yield return new WaitForSeconds(0.5f);
 		// Game over. Reset the time scale and call Game Over Menu

@@ -214,6 +214,7 @@ public class UINGUIAbilityButtons : UINGUIWindow
 		int visibleIcon = 0;
 		if (abData.energy != 0)
 		{
+			Utility.SetActive(rscAbilityCost[0].rootObj, true);
 			visibleIcon++;
 		}
 		else
@@ -232,6 +233,7 @@ public class UINGUIAbilityButtons : UINGUIWindow
 					Vector3 newPos = rscAbilityCost[0].rootT.localPosition + new Vector3(visibleIcon * 50, 0, 0);
 					// costs[rsc] maps to item rsc + 1 because item 0 is energy.
 					rscAbilityCost[rsc + 1].rootT.localPosition = newPos;
+					Utility.SetActive(rscAbilityCost[rsc + 1].rootObj, true);
 					visibleIcon++;
 				}
 				else
@@ -352,10 +354,12 @@ public class UINGUIAbilityButtons : UINGUIWindow
 	/// <summary>
 	/// Assumes the new ability sits in the active list at the index equal to the current button
 	/// count. Spacing is 160, as in InitButtons, e.g. with 3 buttons and Left the new one is at x = -480.
+	/// The template hidden for a level without abilities (never set up) counts as no button and
+	/// becomes the first one.
 	/// </summary>
 	public void OnExtendAbilityButtons(Perk perk)
 	{
-		int nbActiveAbilities = abilityButtons.Count;
+		int nbActiveAbilities = abilityButtons[0].rootT != null ? abilityButtons.Count : 0;
 		Vector3 offset = Vector3.zero;
 
 		if (buttonOrientation == _Orientation.Right)
@@ -367,7 +371,14 @@ public class UINGUIAbilityButtons : UINGUIWindow
 		else if (buttonOrientation == _Orientation.Up)
 			offset = new Vector3(0, nbActiveAbilities * 160, 0);
 
-		abilityButtons.Add(abilityButtons[0].CloneItem("AbilityTower" + (nbActiveAbilities + 1), offset));
+		if (nbActiveAbilities == 0)
+		{
+			abilityButtons[0].Init();
+			abilityButtons[0].Show(true);
+			InitTooltip();
+		}
+		else
+			abilityButtons.Add(abilityButtons[0].CloneItem("AbilityTower" + (nbActiveAbilities + 1), offset));
 		UIEventListener.Get(abilityButtons[nbActiveAbilities].rootObj).onPress += OnAbilityButton;
 
 		Ability ab = AbilityManager.GetActiveAbilityList()[nbActiveAbilities];

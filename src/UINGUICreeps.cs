@@ -86,11 +86,11 @@ public class UINGUICreeps : UINGUIWindow
 		{
 			lblText.text = "Life : "+curCreep.GetCurrentHP().ToString("F0")+"/"+curCreep.GetFullHP().ToString("F0");
 			vViewPos = camWorld.WorldToScreenPoint(trsfCurCreep.position);
-			// Offsets by half the box size, then keeps the box fully on screen horizontally.
-			// Vertically it sits 30 units below the creep, clamped.
+			// Offsets by half the box size, then keeps the box fully on screen. Vertically it sits
+			// 30 units below the creep.
 			vViewPos = vViewPos * fMultiplier - vBoxHalfSize;
 			vViewPos.x = Mathf.Clamp(vViewPos.x, 0f, fScreenWidth - vBoxHalfSize.x * 2);
-			vViewPos.y = Mathf.Clamp(vViewPos.y - 30, vBoxHalfSize.y, fScreenHeight - vBoxHalfSize.y);
+			vViewPos.y = Mathf.Clamp(vViewPos.y - 30, 0f, fScreenHeight - vBoxHalfSize.y * 2);
 			vViewPos.z = 0;
 
 			trsfBox.localPosition = vViewPos;

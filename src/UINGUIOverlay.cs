@@ -88,6 +88,7 @@ public class UINGUIOverlay : UINGUIWindow
 		GameObject obj = ObjectPoolManager.Spawn(goCoins);
 		GuiCoins scrptCoins = obj.GetComponent<GuiCoins>();
 		scrptCoins.lblText.text = msg;		
+		scrptCoins.lblText.color = color;
 		
 		Vector3 vCamUp = camMain.transform.up;
 		

@@ -175,6 +175,8 @@ public class UINGUITowerButtons : UINGUIWindow
 			uis[i].enabled =true;
 		
 		LANROREX_GameManager.onTowerInitialisated += Init;
+		// Kept for the window's life: in PointNBuild it is inactive until a build point is picked.
+		PerkManager.onNewTowerE += OnExtendTowerButtons;	//auto extend tower button on event
 	}
 	
 	
@@ -278,11 +280,7 @@ public class UINGUITowerButtons : UINGUIWindow
 	#region Perks stuff related
 	
 	
-	void OnEnable(){
-		PerkManager.onNewTowerE += OnExtendTowerButtons;	//auto extend tower button on event
-	}
-	
-	void OnDisable(){
+	void OnDestroy(){
 		PerkManager.onNewTowerE -= OnExtendTowerButtons;
 	}
 	
@@ -315,6 +313,21 @@ public class UINGUITowerButtons : UINGUIWindow
 		
 		UnitTower tw = BuildManager.GetTowerList()[count];
 		towerButtons[count].spriteIcon.spriteName = tw.iconName;
+		// The clone carries the first tower's cost and colours; the new tower's are set as in InitButtons.
+		towerButtons[count].label.text = tw.GetCostTot().ToString();
+		UIButton btn = towerButtons[count].uiButton;
+		switch(tw.targetMode){
+			case _TargetMode.Air: btn.defaultColor = colAir; btn.hover = btn.pressed = colSelectedAir; break;
+			case _TargetMode.Ground:
+				if (tw.type != _TowerType.Block){ btn.defaultColor = colLand; btn.hover = btn.pressed = colSelectedLand; }
+				else{ btn.defaultColor = colBlock; btn.hover = btn.pressed = colSelectedBlock; }
+				break;
+			case _TargetMode.Hybrid:
+				if (tw.type != _TowerType.SupportTower){ btn.defaultColor = colLandAir; btn.hover = btn.pressed = colSelectedLandAir; }
+				else{ btn.defaultColor = colSupport; btn.hover = btn.pressed = colSelectedSupport; }
+				break;
+			default: break;
+		}
 		
 		// The new button is active after cloning, so in PointNBuild the menu is hidden again until
 		// a build point is picked.
@@ -506,7 +519,7 @@ public class UINGUITowerButtons : UINGUIWindow
 		Vector2[] satelitePos = new Vector2[num];
 		
 		// Angular gap.
-		float angle  =  360/(Mathf.Max(num - 1, 1) + 1);
+		float angle  =  360f/(Mathf.Max(num - 1, 1) + 1);
 		
 		int numberMod = num % 2;
 		float middle = -(numberMod)*0;
@@ -625,7 +638,7 @@ public class UINGUITowerButtons : UINGUIWindow
 						if (buttonOrientation == _Orientation.Up){
 							vPos = new Vector3(0, activeButtons.Count * 130, 0f);
 						}
-		                childTransform.localPosition = towerButtons[0].rootT.position + vPos;
+		                childTransform.localPosition = towerButtons[0].rootT.localPosition + vPos;
 					}
 		            activeButtons.Add(childTransform);
                     alreadyActive = true;

@@ -215,12 +215,17 @@ public class AbilityTests : GameTest
         Assert.Empty(Host.Errors);
     }
 
-    [Fact]
-    public void AnAbilityPerkBoughtInTheLevelAddsItsButton()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)] // no ability at the start: the hidden template becomes the first button
+    public void AnAbilityPerkBoughtInTheLevelAddsItsButton(bool frost)
     {
         UINGUIPerkMenu menu = null;
+        int n = frost ? 1 : 0;
         Play(l =>
         {
+            l.abilities.abilityList[1].enabled = frost;
+            l.abilities.abilityList[0].costs = new[] { 5 };
             LANROREX_SavedVariables.GetCurPlayerDatas().iNbStars = 2;
             MarketScene.Button(l.hud.gameObject, "Perks", l.ui, "OnPerkMenuButton");
             l.ui.uiPerkMenu = menu = PerkScene.Menu(l.ui.gameObject, null, l.ui, "OnClosePerkMenu");
@@ -231,12 +236,15 @@ public class AbilityTests : GameTest
         UICamera.Click(menu.transform.Find("Close").gameObject);
         Host.Step(Host.FrameTime);
 
-        Assert.Equal(2, s.abilityButtons.abilityButtons.Count);
-        Assert.True(Button(1).rootObj.activeInHierarchy);
-        Assert.Equal("AirStrike", Button(1).spriteIcon.spriteName);
-        Assert.Equal(Button(0).rootObj.transform.localPosition + new Vector3(-160, 0, 0), Button(1).rootObj.transform.localPosition);
-        AimAt(1, new Vector3(0, 0, -2));
-        Assert.Equal(1, AbilityManager.GetSelectedAbilityID());
+        Assert.Equal(n + 1, s.abilityButtons.abilityButtons.Count);
+        Assert.True(Button(n).rootObj.activeInHierarchy);
+        Assert.Equal("AirStrike", Button(n).spriteIcon.spriteName);
+        Assert.Equal(Button(0).rootObj.transform.localPosition + new Vector3(-160 * n, 0, 0), Button(n).rootObj.transform.localPosition);
+        s.abilityButtons.OnHoverAbilityButton(Button(0).rootObj, true); // Frost costs no coin, AirStrike 5
+        s.abilityButtons.OnHoverAbilityButton(Button(n).rootObj, true);
+        Assert.True(s.abilityButtons.rscAbilityCost[1].rootObj.activeSelf);
+        AimAt(n, new Vector3(0, 0, -2));
+        Assert.Equal(n, AbilityManager.GetSelectedAbilityID());
         Assert.Empty(Host.Errors);
     }
 

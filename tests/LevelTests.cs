@@ -185,6 +185,7 @@ public class LevelTests : GameTest
         Assert.False(s.messages.goPanel.activeSelf);
         UICamera.Click(s.ffButton);
         bool answered = false;
+        s.ui.ShowMessageOK("Paused", "3"); // the image opens over this paused popup
         s.ui.ShowMessageImage("Look", "icon", () => answered = true);
         Assert.Equal(0, Time.timeScale);
         s.Ok();

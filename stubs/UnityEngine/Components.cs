@@ -288,6 +288,7 @@ namespace UnityEngine
     {
         public string text { get; set; } = "";
         public int fontSize { get; set; }
+        public Color color { get; set; } = Color.white;
     }
     public sealed class GUIStyle { }
     public sealed class GUISkin : Object { public GUIStyle textArea { get; set; } = new GUIStyle(); }
