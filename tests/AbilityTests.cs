@@ -220,20 +220,14 @@ public class AbilityTests : GameTest
     [InlineData(false)] // no ability at the start: the hidden template becomes the first button
     public void AnAbilityPerkBoughtInTheLevelAddsItsButton(bool frost)
     {
-        UINGUIPerkMenu menu = null;
         int n = frost ? 1 : 0;
         Play(l =>
         {
             l.abilities.abilityList[1].enabled = frost;
             l.abilities.abilityList[0].costs = new[] { 5 };
-            LANROREX_SavedVariables.GetCurPlayerDatas().iNbStars = 2;
-            MarketScene.Button(l.hud.gameObject, "Perks", l.ui, "OnPerkMenuButton");
-            l.ui.uiPerkMenu = menu = PerkScene.Menu(l.ui.gameObject, null, l.ui, "OnClosePerkMenu");
+            PerkScene.InLevel(l);
         });
-        UICamera.Click(s.hud.transform.Find("Perks").gameObject);
-        UICamera.Click(menu.perkButtons[0].rootObj);
-        UICamera.Click(menu.buttonUnlock);
-        UICamera.Click(menu.transform.Find("Close").gameObject);
+        PerkScene.BuyInLevel(s, 0);
         Host.Step(Host.FrameTime);
 
         Assert.Equal(n + 1, s.abilityButtons.abilityButtons.Count);

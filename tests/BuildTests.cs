@@ -308,23 +308,17 @@ public class BuildTests : GameTest
     [Fact]
     public void ATowerPerkBoughtInTheLevelAddsItsOwnButtonAndWithoutThePieTheRowStartsAtTheFirst()
     {
-        UINGUIPerkMenu menu = null;
         Level(l =>
         {
             var frost = Host.Prefab("TowerFrost").AddComponent<UnitTower>();
             frost.unitName = frost.iconName = "TowerFrost"; frost.cost = new[] { 70 }; frost.targetMode = _TargetMode.Air;
             l.perks.perkList.Add(new Perk { name = "Frost", type = _PerkType.NewTower, tower = frost, costs = new[] { 0, 2 } });
-            LANROREX_SavedVariables.GetCurPlayerDatas().iNbStars = 2;
-            MarketScene.Button(l.hud.gameObject, "Perks", l.ui, "OnPerkMenuButton");
-            l.ui.uiPerkMenu = menu = PerkScene.Menu(l.ui.gameObject, null, l.ui, "OnClosePerkMenu");
+            PerkScene.InLevel(l);
             l.towerButtons.usePieMenu = false; l.towerButtons.colAir = Color.red;
             l.towerButtons.towerButtons[0].rootObj.transform.localPosition = new Vector3(-500, -300, 0);
             l.towerButtons.transform.localScale = new Vector3(0.5f, 0.5f, 1); // world and local positions differ
         });
-        UICamera.Click(s.hud.transform.Find("Perks").gameObject);
-        UICamera.Click(menu.perkButtons[0].rootObj);
-        UICamera.Click(menu.buttonUnlock);
-        UICamera.Click(menu.transform.Find("Close").gameObject);
+        PerkScene.BuyInLevel(s, 0);
         NGUIButton added = s.towerButtons.towerButtons[4];
         Assert.Equal(("70", Color.red), (added.label.text, added.uiButton.defaultColor));
         Click(At(1, 4.2f));

@@ -74,6 +74,24 @@ public static class PerkScene
         map.scPerkMenu = Menu(ui, map, null, "HidePerkMenu");
     }
 
+    /// <summary>The level's perk menu behind a "Perks" button on its HUD, with 2 stars to spend.</summary>
+    public static void InLevel(LevelScene l)
+    {
+        LANROREX_SavedVariables.GetCurPlayerDatas().iNbStars = 2;
+        MarketScene.Button(l.hud.gameObject, "Perks", l.ui, "OnPerkMenuButton");
+        l.ui.uiPerkMenu = Menu(l.ui.gameObject, null, l.ui, "OnClosePerkMenu");
+    }
+
+    /// <summary>Opens the level's perk menu, buys perk i and closes the menu.</summary>
+    public static void BuyInLevel(LevelScene s, int i)
+    {
+        UINGUIPerkMenu menu = s.ui.uiPerkMenu;
+        UICamera.Click(s.hud.transform.Find("Perks").gameObject);
+        UICamera.Click(menu.perkButtons[i].rootObj);
+        UICamera.Click(menu.buttonUnlock);
+        UICamera.Click(menu.transform.Find("Close").gameObject);
+    }
+
     /// <summary>Only what UINGUI needs in a level for its perk menu: the HUD (its script off: its set-up is the level's) with a "Perks" button, one tower button (cost 40).</summary>
     public static void Level()
     {
