@@ -45,7 +45,7 @@ public class UINGUI : MonoBehaviour
 	public event OnButtonFastBuild onButtonFastBuild;
 	
 	
-	private CameraControl		scrprtCameraControl;
+	private CameraControl		scrptCameraControl;
 	private UINGUIWindow		scrptCurOverlayedWindow		= null;
 	private bool				bIsClicking					= false;
 	private bool				bPrevCameraMove				= false;
@@ -105,7 +105,7 @@ public class UINGUI : MonoBehaviour
 		// uiCam is static and used by IsCursorOnUI. Until Awake runs, every UI hit test returns
 		// false or null.
 		uiCam						= gameObject.GetComponentInChildren<Camera>();
-		scrprtCameraControl			= GameObject.FindGameObjectWithTag("CameraInGame").GetComponent<CameraControl>();
+		scrptCameraControl			= GameObject.FindGameObjectWithTag("CameraInGame").GetComponent<CameraControl>();
 		
 		// These flags are pushed to the overlay only once, so changing them on this component
 		// after Awake has no effect.
@@ -497,7 +497,7 @@ public class UINGUI : MonoBehaviour
 					{
 						if (!CheckForFastBuild() && !bTutorialMode)
 						{
-							if (!scrprtCameraControl.bHasMove)
+							if (!scrptCameraControl.bHasMove)
 							{	
 								 if (!bIsClicking && Input.GetMouseButtonDown(0) && !IsCursorOnUI (Input.mousePosition))
 								 {
@@ -521,7 +521,7 @@ public class UINGUI : MonoBehaviour
 					  
 						// Remembering the previous frame makes ClearAllOverlayedwindow run once
 						// when the camera starts moving, not on every frame of the move.
-						bPrevCameraMove = scrprtCameraControl.bHasMove;
+						bPrevCameraMove = scrptCameraControl.bHasMove;
 					  
 						//Abilities
 						int selectedAbility											 = AbilityManager.GetSelectedAbilityID();
@@ -592,7 +592,7 @@ public class UINGUI : MonoBehaviour
 		{
 			if (!bTutorialMode)
 			{
-				scrprtCameraControl.enabled								 = true;
+				scrptCameraControl.enabled								 = true;
 			}
 			bIsModeFastBuild											 = false;
 			
@@ -655,17 +655,17 @@ public class UINGUI : MonoBehaviour
 					//Disable camera move
 					if (iTouchIndiceBtnFast != -1)
 					{
-						scrprtCameraControl.enabled						 = false;
+						scrptCameraControl.enabled						 = false;
 					}
 				}
 				else if (!bTutorialMode)
 				{
-					scrprtCameraControl.enabled							 = true;
+					scrptCameraControl.enabled							 = true;
 				}
 			}
 			else
 			{
-				scrprtCameraControl.enabled								 = true;
+				scrptCameraControl.enabled								 = true;
 			}
 		}		
 	}
@@ -1065,8 +1065,8 @@ public class UINGUI : MonoBehaviour
 				//Clear all overlayed window
 				ClearAllOverlayedwindow();
 				
-				// The menu is given the speed from before the pause. This branch itself always
-				// restores 1.0.
+				// The menu is given the speed from before the pause. Unpausing through this method
+				// always restores 1.0.
 				uiPauseMenu.SetPrevTimeScale(fTimeScaleSav);
 				uiPauseMenu.Show();
 				
