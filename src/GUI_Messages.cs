@@ -34,7 +34,7 @@ public class GUI_Messages : MonoBehaviour {
 	private StaticCollection.EventSimple evtAnswer;
 
 	// The time scale OK() restores: the one that ran before the first of the open popups.
-	private float fCurTimeDelta;
+	private float fSavedTimeScale;
     public GameObject goImgToDuplicate;
     private GameObject[] tdoDuplicateImgs;
 
@@ -87,7 +87,7 @@ public class GUI_Messages : MonoBehaviour {
 		bMessageAvailable = false;
 		// Saves the running time scale so OK() can restore it. A game running at 2 resumes at 2,
 		// not 1.
-		fCurTimeDelta = Time.timeScale;
+		fSavedTimeScale = Time.timeScale;
 		Time.timeScale = 0;
 		evtAnswer = message.evtAnswer;
 		LANROREX_StaticUtils.NGUIActivate(goPanel,true);
@@ -102,7 +102,7 @@ public class GUI_Messages : MonoBehaviour {
     /// </summary>
     public void ShowMessageOKImage(string _sTitle, string _sText, string _sDamage, string _sImageName, StaticCollection.EventSimple _evtAnswer)
     {
-        if (bMessageAvailable) fCurTimeDelta = Time.timeScale;
+        if (bMessageAvailable) fSavedTimeScale = Time.timeScale;
         bMessageAvailable = false;
         evtAnswer = _evtAnswer;
 		lblMessageOKImageTextStats.text = _sDamage;
@@ -126,7 +126,7 @@ public class GUI_Messages : MonoBehaviour {
 
 
 	public void ShowMessageAbility(string _sAbility, StaticCollection.EventSimple _evtAnswer) {
-		if (bMessageAvailable) fCurTimeDelta = Time.timeScale;
+		if (bMessageAvailable) fSavedTimeScale = Time.timeScale;
 		bMessageAvailable = false;
 		evtAnswer = _evtAnswer;
 		sprtAbilityIcon.spriteName = _sAbility;
@@ -161,7 +161,7 @@ public class GUI_Messages : MonoBehaviour {
     public void ShowMessageOKImage(string _sTitle, string _sText,string _sDamages, string[] _tsImageName, StaticCollection.EventSimple _evtAnswer)
     {
 		lblMessageOKImageTextStats.text = _sDamages;
-        if (bMessageAvailable) fCurTimeDelta = Time.timeScale;
+        if (bMessageAvailable) fSavedTimeScale = Time.timeScale;
         bMessageAvailable = false;
         evtAnswer = _evtAnswer;
         lblMessageOKImageTitle.text = _sTitle;
@@ -224,7 +224,7 @@ public class GUI_Messages : MonoBehaviour {
     
     
 	public void ShowMessageImage(string _sText, string _sImageName, StaticCollection.EventSimple _evtAnswer) {
-		if (bMessageAvailable) fCurTimeDelta = Time.timeScale;
+		if (bMessageAvailable) fSavedTimeScale = Time.timeScale;
 		bMessageAvailable = false;
 		Time.timeScale = 0;
 		evtAnswer = _evtAnswer;
@@ -240,7 +240,7 @@ public class GUI_Messages : MonoBehaviour {
 	/// picked up on the next frame.
 	/// </summary>
 	public void OK() {
-		Time.timeScale = fCurTimeDelta;
+		Time.timeScale = fSavedTimeScale;
 		bMessageAvailable = true;
 		LANROREX_StaticUtils.NGUIActivate(goMessageImage,false);
 		LANROREX_StaticUtils.NGUIActivate(goMessageAbility,false);
