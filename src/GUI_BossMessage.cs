@@ -19,14 +19,14 @@ public class GUI_BossMessage : MonoBehaviour
         goCreep.layer = 5;
         goCreep.transform.parent = cam.transform;
 
-        var tempTweek = goCreep.GetComponent<TWEAK_SkinnedMshRef>();
+        var scrptSkinnedMshRef = goCreep.GetComponent<TWEAK_SkinnedMshRef>();
 
         Bounds curBounds;
-        if (tempTweek != null)
+        if (scrptSkinnedMshRef != null)
         {
-            curBounds = tempTweek.sk.bounds;
-            tempTweek.sk.useLightProbes = false;
-            tempTweek.sk.gameObject.layer = 5;
+            curBounds = scrptSkinnedMshRef.sk.bounds;
+            scrptSkinnedMshRef.sk.useLightProbes = false;
+            scrptSkinnedMshRef.sk.gameObject.layer = 5;
         }
         else
         {
