@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// One tutorial step: what to switch on or off, which towers to sell, and whether to play a sound
-/// after the delay.
+/// One tutorial step: what to switch on or off, which towers to sell, and whether to play a sound.
 /// </summary>
 [System.Serializable]
 public class TutorialStep
@@ -16,8 +15,7 @@ public class TutorialStep
     public GameObject[] tgoToActivate;
     public GameObject[] tgoToDeactivate;
     /// <summary>
-    /// NGUI objects are listed apart from plain GameObjects, presumably to be toggled through NGUI
-    /// activation.
+    /// NGUI objects are listed apart from plain GameObjects, to be toggled through NGUI activation.
     /// </summary>
     public GameObject[] tgoNGUIToActivate;
     public GameObject[] tgoNGUIToDeactivate;
