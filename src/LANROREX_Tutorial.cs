@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Drives the tutorial as a linear list of steps; iCurStep indexes tSteps and only moves forward
-/// through NextStep.
+/// Drives the tutorial as a linear list of steps; iCurStep indexes tSteps and only moves forward,
+/// through NextStep or a skipped step.
 /// </summary>
 public class LANROREX_Tutorial : MonoBehaviour
 {
@@ -62,7 +62,7 @@ public class LANROREX_Tutorial : MonoBehaviour
             BuildManager.ClearIndicator2();
             BuildManager.ClearBuildPoint();
             BuildManager.ClearIndicator();
-            // Camera input stays off until step 13 calls Init on it.
+            // Camera input stays off until a step lists it among the scripts to activate.
             scrptCamera.enabled = false;
             yield return new WaitForSeconds(1.2f);
             ActivateStep(tSteps[iCurStep]);
@@ -245,7 +245,7 @@ public class LANROREX_Tutorial : MonoBehaviour
         }
 
 
-        // In the macOS editor every step doubles game speed.
+        // In the macOS editor every step sets the game to double speed.
         if (Application.platform == RuntimePlatform.OSXEditor)
         {
             Time.timeScale = 2;
