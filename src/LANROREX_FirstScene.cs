@@ -15,7 +15,7 @@ public class LANROREX_FirstScene : MonoBehaviour
         {
             QualitySettings.vSyncCount = 0;
         }
-        string sStar = Language.Get("START");
+        string sStart = Language.Get("START");
 
         // -1 is the "never set" sentinel, so a volume the player chose earlier is never
         // overwritten.
