@@ -7,7 +7,7 @@ public class GUI_MainMenu : MonoBehaviour {
 	public GUI_MenuWindow scrptGUIStart;
 	public GUI_MenuWindow scrptGUISlot;
 	public GUI_MenuWindow scrptGUIStartBg;
-	private GUI_MenuWindow scprtCurGUI;
+	private GUI_MenuWindow scrptCurGUI;
 	public GUI_Credits scrptGUICredits;
 
 	/// <summary>
@@ -107,10 +107,10 @@ public class GUI_MainMenu : MonoBehaviour {
 	/// shown.
 	/// </summary>
 	private void ShowGuiWindow(GUI_MenuWindow _scrptGUIWindow) {
-		if (scprtCurGUI != null) {
-			scprtCurGUI.Hide ();
+		if (scrptCurGUI != null) {
+			scrptCurGUI.Hide ();
 		}
-		scprtCurGUI = _scrptGUIWindow;
+		scrptCurGUI = _scrptGUIWindow;
 		scrptDoor.OpenDoor();
 		_scrptGUIWindow.Show ();
 	}
