@@ -17,7 +17,7 @@ public class GUI_ResourceUpdater : MonoBehaviour {
 		lbl.text = ResourceManager.GetResourceList()[iResourceIndice].value.ToString();
 	}
 
-	private void OnResourceModified(Resource[] iVals) {
-		lbl.text = iVals[iResourceIndice].value.ToString();
+	private void OnResourceModified(Resource[] _tResources) {
+		lbl.text = _tResources[iResourceIndice].value.ToString();
 	}
 }
