@@ -59,7 +59,7 @@ public class UINGUITowerButtons : UINGUIWindow
 				spBackground.Add( subSprite );
 			}
 		}
-		// The offset is taken from the first button before any clones exist, so ShowTooltip can
+		// The offset is taken from the first button, the scene template, so ShowTooltip can
 		// place the tooltip at the same relative spot over any button.
 		tooltipPosOffset = tooltipObj.transform.localPosition - towerButtons[0].rootT.localPosition;
 		Resource[]   resourceList = GameControl.GetResourceList();
@@ -119,8 +119,8 @@ public class UINGUITowerButtons : UINGUIWindow
 		if(tower.type != _TowerType.Block && tower.type != _TowerType.SupportTower){
 			//if not Block or support type.
 			LANROREX_StaticUtils.NGUIActivate(sprtToolTipIcon.gameObject, true);
-			// Target mode 0 is treated like Ground when picking the creep icon.
-			if (tower.targetMode == _TargetMode.Ground || tower.targetMode == 0){
+			// Hybrid is treated like Ground when picking the creep icon.
+			if (tower.targetMode == _TargetMode.Ground || tower.targetMode == _TargetMode.Hybrid){
 				switch (tower.strategie){
 					case _Strategie.fast:
 						sprtToolTipIcon.spriteName = "creep_land";
@@ -529,9 +529,9 @@ public class UINGUITowerButtons : UINGUIWindow
 		
 		for (int i = 0; i < num; i++) {
 
-			// Buttons go clockwise from straight below the build point: angle 0 gives (0,
+			// Buttons go counter-clockwise from straight below the build point: angle 0 gives (0,
 			// -radius), and each step adds 360/num degrees. Example: 4 buttons at 90 degrees apart
-			// sit at bottom, left, top and right.
+			// sit at bottom, right, top and left.
 			posX = pos.x + radius * Mathf.Sin((middle) * Mathf.Deg2Rad + i * angle * Mathf.PI / 180);
 			posY = pos.y + radius * -Mathf.Cos((middle) * Mathf.Deg2Rad + i * angle * Mathf.PI / 180);
 
