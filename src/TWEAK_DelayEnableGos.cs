@@ -9,10 +9,10 @@ public class TWEAK_DelayEnableGos : MonoBehaviour
 	void OnEnable () 
 	{
 		// Each enable restarts the timer; after fDelay every listed object gets bEnable.
-		StartCoroutine( DelayAnable(fDelay) );	
+		StartCoroutine( DelayEnable(fDelay) );	
 	}
 	
-	IEnumerator DelayAnable(float _fDelay)
+	IEnumerator DelayEnable(float _fDelay)
 	{
 		yield return new WaitForSeconds(_fDelay);
 		foreach(GameObject go in tgos)
