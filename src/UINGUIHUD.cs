@@ -391,7 +391,7 @@ public class UINGUIHUD : UINGUIWindow
 		}
 	}
 	
-	void UpdateWaveCountLabel(int _id)
+	void UpdateWaveCountLabel(int _iWaveNumber)
 	{
 		string waveCountDisplay = string.Empty;	
 		int iTotalWaveCount = SpawnManager.GetTotalWaveCount();
@@ -399,7 +399,7 @@ public class UINGUIHUD : UINGUIWindow
 		if (iTotalWaveCount > 0)
 			waveCountDisplay = "/" + iTotalWaveCount;
 		
-		lbWave.text = Language.Get("WAVE") + " " + _id + waveCountDisplay;
+		lbWave.text = Language.Get("WAVE") + " " + _iWaveNumber + waveCountDisplay;
 	}
 	
 	void OnClearForSpawning(bool flag)
