@@ -72,7 +72,7 @@ public class UINGUIWavePreview : UINGUIWindow
 
         int column = 0;
         int row = 0;
-        int row1 = 0;
+        int infoRow = 0;
         for (int i = 0; i < maxCount; i++)
         {
             if (i == 0)
@@ -85,9 +85,9 @@ public class UINGUIWavePreview : UINGUIWindow
                 // The compact grid uses two columns, 105 apart, with rows 60 apart; the info list
                 // is a single column with rows 60 apart.
                 unitItems.Add(unitItems[0].CloneItem("UnitItem" + (i + 1), new Vector3(column * 105, -row * 60, 0)));
-                unitItemsInfos.Add(unitItemsInfos[0].CloneItem("UnitItem" + (i + 1), new Vector3(0, -row1 * 60, 0)));
+                unitItemsInfos.Add(unitItemsInfos[0].CloneItem("UnitItem" + (i + 1), new Vector3(0, -infoRow * 60, 0)));
             }
-            row1++;
+            infoRow++;
             column++;
             if (column == 2)
             {
