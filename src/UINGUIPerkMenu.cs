@@ -181,7 +181,7 @@ public class UINGUIPerkMenu : UINGUIWindow
 				perkButtons[i].spriteIcon.color 		= Color.white;
 			}
 			
-			if (	!curPerk.bBought && //Prereq listed, bought, prereq not bought
+			if (	!curPerk.bBought && //Not bought, prereq listed, prereq not unlocked
 					curPerk.prereq != null && curPerk.prereq.Count > 0 && 
 					!PerkManager.GetAllPerks()[curPerk.prereq[0]].unlocked)
 					
