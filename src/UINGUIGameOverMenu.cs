@@ -137,7 +137,7 @@ public class UINGUIGameOverMenu : UINGUIWindow
 		acWindowsSwitch.Play();
 
 		// Stays -1 on defeat, and that value is passed to SaveScore.
-		int iTurretIndice = -1;
+		int iScore = -1;
 
 		if (outcome)
 		{
@@ -149,7 +149,7 @@ public class UINGUIGameOverMenu : UINGUIWindow
 			float fRatio = GameControl.GetPlayerLife() / (GameControl.GetPlayerLifeInit() * 1.0f);
 			if (fRatio >= 1.0f)
 			{
-				iTurretIndice = 3;
+				iScore = 3;
 				// Stars appear from 1.6 s on, 0.3 s apart.
 				float fCurTimer = 1.6f;
 				foreach (GameObject go in tgoStars)
@@ -160,13 +160,13 @@ public class UINGUIGameOverMenu : UINGUIWindow
 			}
 			else if (fRatio >= 0.5f)
 			{
-				iTurretIndice = 2;
+				iScore = 2;
 				StartCoroutine(DelayActiveObject(tgoStars[0], 1.6f));
 				StartCoroutine(DelayActiveObject(tgoStars[1], 1.9f));
 			}
 			else
 			{
-				iTurretIndice = 1;
+				iScore = 1;
 				StartCoroutine(DelayActiveObject(tgoStars[0], 1.6f));
 			}
 		}
@@ -205,7 +205,7 @@ public class UINGUIGameOverMenu : UINGUIWindow
 			iStep = Mathf.CeilToInt(iNbDstKill / 20.0f);
 
 			lbScoreVal.text = sNbDstKill;
-			LANROREX_SavedVariables.SaveScore(iTurretIndice);
+			LANROREX_SavedVariables.SaveScore(iScore);
 
 			StartCoroutine( ComputeKills() );
 		}
