@@ -199,12 +199,12 @@ public class UINGUIGameOverMenu : UINGUIWindow
 
 			iNbCurKill = 0;
 			iNbDstKill = ScoreManager.GetTotalCreepKill();
-			string sNbDstKill = iNbCurKill.ToString();
+			string sNbCurKill = iNbCurKill.ToString();
 			// Counts up in about 20 ticks, e.g. 200 kills gives steps of 10 every 0.05 s. The
 			// clamp lands exactly on the total, and zero kills skips the loop.
 			iStep = Mathf.CeilToInt(iNbDstKill / 20.0f);
 
-			lbScoreVal.text = sNbDstKill;
+			lbScoreVal.text = sNbCurKill;
 			LANROREX_SavedVariables.SaveScore(iScore);
 
 			StartCoroutine( ComputeKills() );
