@@ -97,9 +97,9 @@ public class LANROREX_TowerMarket : MonoBehaviour
         }
 
         // Duplicate names in tTowers throw here.
-        foreach (UnitTower go in tTowers)
+        foreach (UnitTower scrptTower in tTowers)
         {
-            dResourceTowers.Add(go.name, go);
+            dResourceTowers.Add(scrptTower.name, scrptTower);
         }
 
         LANROREX_StaticUtils.colWorld = worldColor;
