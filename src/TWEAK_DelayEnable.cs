@@ -8,10 +8,10 @@ public class TWEAK_DelayEnable : MonoBehaviour
 	void OnEnable () 
 	{
 		// Runs on every enable; with bEnable false the object hides after fDelay.
-		StartCoroutine( DelayAnable(fDelay) );	
+		StartCoroutine( DelayEnable(fDelay) );	
 	}
 	
-	IEnumerator DelayAnable(float _fDelay)
+	IEnumerator DelayEnable(float _fDelay)
 	{
 		yield return new WaitForSeconds(_fDelay);
 		gameObject.SetActive(bEnable);
