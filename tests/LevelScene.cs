@@ -213,7 +213,7 @@ public class LevelScene
         return Host.Fill(c, c.gameObject);
     }
 
-    /// <summary>An NGUI item: a sprite with its labels ("Label", "lblHp", "lblSpeed"), or a button ("Icon", "Label") whose click calls target.method.</summary>
+    /// <summary>An NGUI item: a sprite with its labels ("Label", "lblHp", "lblSpeed"), or a button ("Icon", "Label").</summary>
     static NGUIItem Item(Type t, GameObject parent, string name)
     {
         if (t == typeof(NGUIButton)) return Button(parent, name, null, null);
