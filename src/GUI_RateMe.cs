@@ -34,6 +34,6 @@ public class GUI_RateMe : MonoBehaviour {
 	public void Later() {
 		LANROREX_Analytics.TrackEvent("Rate_Menu_Later");
 		NGUITools.SetActive(gameObject,false);
-		LANROREX_Datas.Instance.UserHasDelayeddRated();
+		LANROREX_Datas.Instance.UserHasDelayedRated();
 	}
 }

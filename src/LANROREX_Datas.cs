@@ -77,7 +77,7 @@ public class LANROREX_Datas : MonoBehaviour
 	/// <summary>
 	/// Starts the visit count again, so the popup returns after iVisitsBeforeRate more visits.
 	/// </summary>
-	public void UserHasDelayeddRated()
+	public void UserHasDelayedRated()
 	{
 		SaveRate(0, 0);
 	}
