@@ -449,7 +449,7 @@ public class UINGUITowerButtons : UINGUIWindow
 		BuildManager.ClearIndicator2();
 		isOn = false;
 		BuildManager.ClearBuildPoint();
-		// A fresh list is made rather than cleared, because RearrangetowerButtons also replaces
+		// A fresh list is made rather than cleared, because RearrangeTowerButtons also replaces
 		// it.
 		activeButtons   = new System.Collections.Generic.List<UnityEngine.Transform>();
 		HideTooltip();
@@ -608,11 +608,11 @@ public class UINGUITowerButtons : UINGUIWindow
 			currentBuildList[i] = subTowerIDs[i];
 		}
 		
-		RearrangetowerButtons();
+		RearrangeTowerButtons();
 	}
 	
 	
-	private void RearrangetowerButtons() {
+	private void RearrangeTowerButtons() {
 		activeButtons   = new System.Collections.Generic.List<UnityEngine.Transform>();
 
 		for(int i=0; i<towerButtons.Count; i++){
