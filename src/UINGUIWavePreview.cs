@@ -212,13 +212,13 @@ public class UINGUIWavePreview : UINGUIWindow
             Utility.SetActive(thisObj, false);
         }
 
-        int targetW = (validItem < 2) ? 270 : 270;
+        int targetW = 270;
         for (int i = 0; i < spPreviewBG.Count; i++)
         {
             spPreviewBG[i].width = targetW;
             // The height grows by 60 for every two-item row beyond the first. The division is
             // integer division, so 5 items give 130 + 2 * 60 = 250.
-            spPreviewBG[i].height = 130 + Mathf.Max(0, (int)Mathf.Floor((validItem - 1) / 2)) * 60;
+            spPreviewBG[i].height = 130 + Mathf.Max(0, (validItem - 1) / 2) * 60;
         }
     }
 
@@ -325,7 +325,7 @@ public class UINGUIWavePreview : UINGUIWindow
 
         sprtWaveInfosBg.width = 500;
         // The list has one item per row, so each item after the first adds 60; 3 items give 250.
-        sprtWaveInfosBg.height = 130 + Mathf.Max(0, (int)Mathf.Floor(validItem - 1)) * 60;
+        sprtWaveInfosBg.height = 130 + Mathf.Max(0, validItem - 1) * 60;
     }
     /// <summary>
     /// Closing also puts the compact preview back in place of the detailed list.
