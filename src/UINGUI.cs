@@ -145,11 +145,11 @@ public class UINGUI : MonoBehaviour
 		{
 			if (!a.Value)
 			{
-				foreach(Ability abiw in aAbilityList)
+				foreach(Ability ability in aAbilityList)
 				{
 					// This is a substring match, so a key that is contained in a longer ability
 					// name also counts as a hit.
-					if (abiw.name.Contains(a.Key))
+					if (ability.name.Contains(a.Key))
 					{
 						bMessageIsDisplayed                      = true;
 						bGUIBlocked                              = true;
@@ -1119,16 +1119,16 @@ public class UINGUI : MonoBehaviour
 	    {
 	        pos -= 40.0f;
 	    }
-		var newLbMesage = (GameObject)Instantiate(lbGlobalMessage);
-		newLbMesage.transform.parent = lbGlobalMessage.transform.parent;
-	    newLbMesage.transform.localPosition = lbGlobalMessage.transform.localPosition + Vector3.up * pos;
-		newLbMesage.transform.localScale = lbGlobalMessage.transform.localScale;
+		var newLbMessage = (GameObject)Instantiate(lbGlobalMessage);
+		newLbMessage.transform.parent = lbGlobalMessage.transform.parent;
+	    newLbMessage.transform.localPosition = lbGlobalMessage.transform.localPosition + Vector3.up * pos;
+		newLbMessage.transform.localScale = lbGlobalMessage.transform.localScale;
 		
-		newLbMesage.GetComponent<UILabel>().text = msg;
+		newLbMessage.GetComponent<UILabel>().text = msg;
 	    
-	    msgList.Add(newLbMesage);
+	    msgList.Add(newLbMessage);
 	    
-	    StartCoroutine(DestroyMessage(newLbMesage));
+	    StartCoroutine(DestroyMessage(newLbMessage));
 	}
 	
 	IEnumerator DestroyMessage(GameObject obj)
