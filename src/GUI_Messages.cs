@@ -58,7 +58,7 @@ public class GUI_Messages : MonoBehaviour {
 				lPendingMessage = new List<MessageOk>();
 			}
 			lPendingMessage.Add(lMessage);
-			StartCoroutine(CoRoutineCheckpendingMessage());
+			StartCoroutine(CoroutineCheckPendingMessage());
 
 		}
 		else {
@@ -66,7 +66,7 @@ public class GUI_Messages : MonoBehaviour {
 		}
 	}
 
-	private IEnumerator CoRoutineCheckpendingMessage() {
+	private IEnumerator CoroutineCheckPendingMessage() {
 		// yield return null still advances each frame while Time.timeScale is 0, so this wait ends
 		// even during a paused popup.
 		while (!bMessageAvailable) {
@@ -79,7 +79,7 @@ public class GUI_Messages : MonoBehaviour {
 			lPendingMessage.RemoveAt(0);
 		}
 		if (lPendingMessage.Count>0) {
-			StartCoroutine(CoRoutineCheckpendingMessage());
+			StartCoroutine(CoroutineCheckPendingMessage());
 		}
 	}
 
