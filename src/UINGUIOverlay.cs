@@ -23,7 +23,7 @@ public class UINGUIOverlay : UINGUIWindow
 	private Camera			camMain;
 	private Vector3			vOne;		
 	private Color			colDmgOverlay;
-	private Color			colrscOverlay;
+	private Color			colRscOverlay;
 	private float			multiplier;
 	
 	public GameObject		goCoins;
@@ -34,7 +34,7 @@ public class UINGUIOverlay : UINGUIWindow
 		// Pre-pools 15 coin labels; more overlays at once depend on the pool's own growth.
 		ObjectPoolManager.New(goCoins, 15);
 		colDmgOverlay = dmgOverlayObject.GetComponent<UILabel>().color;
-		colrscOverlay = rscOverlayObject.GetComponent<UILabel>().color;
+		colRscOverlay = rscOverlayObject.GetComponent<UILabel>().color;
 
 		// Ratio of the UIRoot's manual height to the screen height, for example 640/1280 = 0.5.
 		multiplier = uiroot.manualHeight/(Screen.height * 1.0f);
@@ -76,7 +76,7 @@ public class UINGUIOverlay : UINGUIWindow
 			if (eff.GetEffType() == 1)
 			{
 				Color colD = rscOverlayObject.GetComponent<UILabel>().color;
-				StartCoroutine(DamageOverlayRoutine(eff.pos, eff.msg, colrscOverlay, eff.GetEffType()));
+				StartCoroutine(DamageOverlayRoutine(eff.pos, eff.msg, colRscOverlay, eff.GetEffType()));
 			}
 		}
 		else
