@@ -9,10 +9,10 @@ public class TWEAK_NGUIActivatorAfterPool : MonoBehaviour
     {
         // Waits one frame so every spawn manager has run its own start before the search.
         yield return new WaitForSeconds(0);
-        GameObject[] tspawnManagers = GameObject.FindGameObjectsWithTag("SpawnManager");
+        GameObject[] tSpawnManagers = GameObject.FindGameObjectsWithTag("SpawnManager");
         // If several are active, the last one found wins; with none active the subscription below
         // throws.
-        foreach (GameObject go in tspawnManagers)
+        foreach (GameObject go in tSpawnManagers)
         {
             if(go.activeInHierarchy)
               scrptSpawnManager = go.GetComponent<SpawnManager>();
