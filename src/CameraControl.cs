@@ -98,7 +98,7 @@ public class CameraControl : MonoBehaviour {
 	private Vector3 vTmp;
 	public bool bHasMove;
 	
-	private bool bhasJustPinch;
+	private bool bHasJustPinch;
 	private float fFactorDpi;
 	
 	private Transform trsfCamTarget;
@@ -111,7 +111,7 @@ public class CameraControl : MonoBehaviour {
 		qInitRot=trsfCamTarget2.rotation;
 		// Find NGUI script
 		scrptMenu=GameObject.FindGameObjectWithTag("GUI_InGame").GetComponent<UINGUI>();
-		bIsAlreadyinSpawnPos=false;
+		bIsAlreadyInSpawnPos=false;
 		// Detect if it is mobile platform
 		bMobile=UnitUtility.GetIsMobile();
 		// This empty object is the logical target; trsfCamTarget2 eases toward it each frame.
@@ -217,7 +217,7 @@ public class CameraControl : MonoBehaviour {
 		
 		// The in-game pose is saved only on the first entry, so a repeat call does not overwrite
 		// it with the spawn pose.
-		if(!bIsAlreadyinSpawnPos)
+		if(!bIsAlreadyInSpawnPos)
 		{
 			trsfCamTarget.position=trsfCamTarget2.position;
 			trsfCamTarget.rotation=trsfCamTarget2.rotation;
@@ -227,7 +227,7 @@ public class CameraControl : MonoBehaviour {
 		trsfCamTarget2.rotation=trsfCameraSpawnPosition.rotation;
 		
 		
-		bIsAlreadyinSpawnPos=true;
+		bIsAlreadyInSpawnPos=true;
 		StateMethod=SpawnIntro;
 		StateMethod();
 	}
@@ -238,7 +238,7 @@ public class CameraControl : MonoBehaviour {
 	public void GoInGamePos(){
 		// Restores the full viewport and the in-game pose saved on entry.
 		trsfCamTarget2.camera.rect=new Rect(0,0,1,1);
-		bIsAlreadyinSpawnPos=false;
+		bIsAlreadyInSpawnPos=false;
 		trsfCamTarget2.position=trsfCamTarget.position;
 		trsfCamTarget2.rotation=trsfCamTarget.rotation;
 		
@@ -254,7 +254,7 @@ public class CameraControl : MonoBehaviour {
 	
 	private float fCurCamY;
 	private float fCurYFactorPan;
-	private bool bIsAlreadyinSpawnPos;
+	private bool bIsAlreadyInSpawnPos;
 	
 	private float fHeightPercent;
 	private float fPrevHeightPercent;
@@ -306,7 +306,7 @@ public class CameraControl : MonoBehaviour {
 					
 					// After a pinch, the remaining finger cannot pan until every touch lifts,
 					// which stops a jump.
-					if(!bhasJustPinch){
+					if(!bHasJustPinch){
 						if(Input.touchCount==0){fInterpolateCamDst=10;bHasMove=false;}
 						
 						if(curTouchPhase==TouchPhase.Began){
@@ -358,7 +358,7 @@ public class CameraControl : MonoBehaviour {
 				else if (Input.touchCount==2){
 					
 					bHasMove=true;
-					bhasJustPinch=true;
+					bHasJustPinch=true;
 					// Store both touches.
 					touchZero = Input.GetTouch(0);
 					touchOne = Input.GetTouch(1);
@@ -499,8 +499,8 @@ public class CameraControl : MonoBehaviour {
 		trsfCamTarget2.position=vTmp;		
 	
 		// This unlocks single-touch panning once all fingers are up.
-		if(bhasJustPinch && Input.touchCount==0){
-			bhasJustPinch=false;
+		if(bHasJustPinch && Input.touchCount==0){
+			bHasJustPinch=false;
 		}
   
 	}
