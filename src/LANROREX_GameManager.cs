@@ -11,7 +11,7 @@ public class LANROREX_GameManager : MonoBehaviour
     public bool bForceBigWaveMode = false;
     public bool bForceNormalMode = false;
     public Color worldColor;
-    private UINGUI scrptui;
+    private UINGUI scrptUI;
     private bool bTutorialMode = false;
 
     private PlatformTD[] tPlatforms;
@@ -26,7 +26,7 @@ public class LANROREX_GameManager : MonoBehaviour
     private void Awake()
     {
         // Needs an object tagged GUI_InGame with a UINGUI in the scene, otherwise this throws.
-        scrptui = GameObject.FindGameObjectWithTag("GUI_InGame").GetComponent<UINGUI>();
+        scrptUI = GameObject.FindGameObjectWithTag("GUI_InGame").GetComponent<UINGUI>();
 
         LANROREX_StaticUtils.colWorld = worldColor;
         ScoreManager.Init();
@@ -162,8 +162,8 @@ public class LANROREX_GameManager : MonoBehaviour
         // In tutorial mode the HUD stays hidden.
         if (!bTutorialMode)
         {
-            scrptui.enabled = true;
-            scrptui.ShowHud();
+            scrptUI.enabled = true;
+            scrptUI.ShowHud();
         }
 
         if(bShowTips)
@@ -173,7 +173,7 @@ public class LANROREX_GameManager : MonoBehaviour
             {
                 LANROREX_SavedVariables.GetCurPlayerDatas().iCurTip = iTipsForceIndice;
                 LANROREX_SavedVariables.GetCurPlayerDatas().SerializeNoLvl();
-                scrptui.ShowMessageOK(Language.Get("TIPS_TITLE"), Language.Get("TIPS_" + iTipsForceIndice));
+                scrptUI.ShowMessageOK(Language.Get("TIPS_TITLE"), Language.Get("TIPS_" + iTipsForceIndice));
 
             }
             else
@@ -200,7 +200,7 @@ public class LANROREX_GameManager : MonoBehaviour
                     iTips = Random.Range(0, LANROREX_SavedVariables.iNbTips);
                 }
                 LANROREX_SavedVariables.GetCurPlayerDatas().SerializeOnlyFields();
-                scrptui.ShowMessageOK(Language.Get("TIPS_TITLE"), Language.Get("TIPS_" + iTips));
+                scrptUI.ShowMessageOK(Language.Get("TIPS_TITLE"), Language.Get("TIPS_" + iTips));
             }
         }
 
